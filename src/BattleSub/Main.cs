@@ -4,7 +4,6 @@ using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 
@@ -975,7 +974,7 @@ namespace BattleSub
                         spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
                         // White with the fade value as alpha, so the black page covers the splash
                         // fully at 255 and lets it show through as the fade drops.
-                        var CC = new Color(255, 255, 255, (byte)MathHelper.Clamp(_PercentFade, 0f, 255f));
+                        var CC = new Color(255, 255, 255, (int)MathHelper.Clamp(_PercentFade, 0f, 255f));
                         Rectangle checkerRect = new Rectangle(LeftAdj, TopAdj, GameWidth, GameHeight);
                         // The source rectangle starts at the play-area offset within the black
                         // texture.

@@ -355,7 +355,7 @@ namespace BattleSub.Sections
                 spriteBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.BackToFront, Microsoft.Xna.Framework.Graphics.BlendState.AlphaBlend);
 
                 // Clamp keeps the byte cast in range, since the fade can end slightly below 0.
-                Microsoft.Xna.Framework.Color color = new Microsoft.Xna.Framework.Color(255, 255, 255, (byte)Microsoft.Xna.Framework.MathHelper.Clamp(_PercentFade, 0, 255));
+                Microsoft.Xna.Framework.Color color = new Microsoft.Xna.Framework.Color(255, 255, 255, (int)Microsoft.Xna.Framework.MathHelper.Clamp(_PercentFade, 0, 255));
 
 
                 Destination = new Rectangle(0, 0, _RemGame.GameWidth, _RemGame.GameHeight);
