@@ -35,7 +35,7 @@ namespace BattleSub
         /// </summary>
         private const long dt = (long)TimeSpan.TicksPerMillisecond * 1000 / 45;
         
-        private GameView _GameView = GameView.SplashScreen;
+        internal GameView _GameView = GameView.SplashScreen;
 
         GraphicsDeviceManager graphics;
         SpriteBatch spriteBatch;
@@ -55,9 +55,9 @@ namespace BattleSub
         double _MusicPlayDuration = 0;
 
         private CurrentGameState _State;
-        private MenuSystem _Menu;
-        private SelectDifficulty _SelectDifficulty;
-        private GameRunning _CurrentGame;
+        internal MenuSystem _Menu;
+        internal SelectDifficulty _SelectDifficulty;
+        internal GameRunning _CurrentGame;
         private SpendGold _SpendGold;
         private GameEnd _EndSequence;
 

@@ -25,26 +25,26 @@ namespace BattleSub.Sections
         private SpriteBatch spriteBatch;
         private Main _RemGame;
         private CurrentTextures _CurTxt = null;
-        private SeaEnemies _SeaEnemies = null;
-        private Torpedo _Torpedo = null;
+        internal SeaEnemies _SeaEnemies = null;
+        internal Torpedo _Torpedo = null;
         private MotionCheck _Motion = null;
         private FloatingNumbers _Floating = null;
-        private Quests _Quests = null;
-        private LevelChange _Level = null;
-        private Battleship _Battleship = null;
+        internal Quests _Quests = null;
+        internal LevelChange _Level = null;
+        internal Battleship _Battleship = null;
         private Waves _Waves = null;
 
         private CurrentGameState _State = null;
 
         private SpriteFont _Normal = null;
 
-        private float _X = 0f;
-        private float _Y = 0f;
+        internal float _X = 0f;
+        internal float _Y = 0f;
 
         private double _TimeAnimation = 0;
         private double _TimeAnimationLonger = 0;
 
-        private LorbeRio.SpriteEntity _Sub = null;
+        internal LorbeRio.SpriteEntity _Sub = null;
         private double _Turning = 0;
         private double _BoatTimeElaspe = 0;
 
