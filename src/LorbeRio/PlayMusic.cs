@@ -1,4 +1,7 @@
 using System;
+using System.Globalization;
+using System.IO;
+using System.IO.IsolatedStorage;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -6,8 +9,8 @@ using Microsoft.Xna.Framework.Content;
 namespace LorbeRio
 {
     /// <summary>
-    /// Player profile and run statistics; Save and Load have empty bodies, so nothing here
-    /// persists.
+    /// Player profile and run statistics. Save and Load keep them in one file in the user's
+    /// isolated storage, one value per line.
     /// </summary>
     public class GlobalState
     {
@@ -99,12 +102,71 @@ namespace LorbeRio
             set { _HighestStage = value; }
         }
 
+        private const string _FileName = "GlobalState.txt";
+
         public void Save()
         {
+            using (IsolatedStorageFile Store = IsolatedStorageFile.GetUserStoreForDomain())
+            using (StreamWriter Writer = new StreamWriter(Store.CreateFile(_FileName)))
+            {
+                Writer.WriteLine(_PlayerName);
+                Writer.WriteLine(_TimesPlayed.ToString(CultureInfo.InvariantCulture));
+                Writer.WriteLine(_Highscore.ToString(CultureInfo.InvariantCulture));
+                Writer.WriteLine(_HighestStage.ToString(CultureInfo.InvariantCulture));
+                Writer.WriteLine(_AppID);
+                Writer.WriteLine(_SpareSlot1);
+                Writer.WriteLine(_SpareSlot2);
+                Writer.WriteLine(_SpareSlot3);
+                Writer.WriteLine(_SpareSlot4);
+                Writer.WriteLine(_SpareSlot5);
+                Writer.WriteLine(_IsHighScorePosted);
+                Writer.WriteLine(_Gold.ToString(CultureInfo.InvariantCulture));
+                Writer.WriteLine(_FirstTime);
+            }
         }
 
+        /// <summary>
+        /// With no file yet, or one that cannot be read whole, every value keeps its default.
+        /// </summary>
         public void Load()
         {
+            string[] Lines;
+            try
+            {
+                using (IsolatedStorageFile Store = IsolatedStorageFile.GetUserStoreForDomain())
+                {
+                    if (!Store.FileExists(_FileName))
+                        return;
+                    using (StreamReader Reader = new StreamReader(Store.OpenFile(_FileName, FileMode.Open)))
+                    {
+                        // A missing line reads as null and fails its parse below.
+                        Lines = new string[13];
+                        for (int i = 0; i < Lines.Length; i++)
+                            Lines[i] = Reader.ReadLine();
+                    }
+                }
+                int TimesPlayed = int.Parse(Lines[1], CultureInfo.InvariantCulture);
+                int Highscore = int.Parse(Lines[2], CultureInfo.InvariantCulture);
+                int HighestStage = int.Parse(Lines[3], CultureInfo.InvariantCulture);
+                bool IsHighScorePosted = bool.Parse(Lines[10]);
+                int Gold = int.Parse(Lines[11], CultureInfo.InvariantCulture);
+                bool FirstTime = bool.Parse(Lines[12]);
+
+                _PlayerName = Lines[0];
+                _TimesPlayed = TimesPlayed;
+                _Highscore = Highscore;
+                _HighestStage = HighestStage;
+                _AppID = Lines[4];
+                _SpareSlot1 = Lines[5];
+                _SpareSlot2 = Lines[6];
+                _SpareSlot3 = Lines[7];
+                _SpareSlot4 = Lines[8];
+                _SpareSlot5 = Lines[9];
+                _IsHighScorePosted = IsHighScorePosted;
+                _Gold = Gold;
+                _FirstTime = FirstTime;
+            }
+            catch { }
         }
     }
 
