@@ -10,15 +10,6 @@ namespace BattleSub.Tests
     /// </summary>
     public class GlobalStateTests
     {
-        static void DeleteProfile()
-        {
-            using (IsolatedStorageFile Store = IsolatedStorageFile.GetUserStoreForDomain())
-            {
-            if (Store.FileExists("GlobalState.txt"))
-                Store.DeleteFile("GlobalState.txt");
-            }
-        }
-
         [Fact]
         public void GoldHighScoreAndFirstTimeSurviveSaveAndLoad()
         {
@@ -36,13 +27,13 @@ namespace BattleSub.Tests
             Assert.False(Loaded.FirstTime);
             Assert.Equal("Diver", Loaded.PlayerName);
             Assert.Equal(Saved.AppID, Loaded.AppID);
-            DeleteProfile();
+            Play.DeleteProfile();
         }
 
         [Fact]
         public void LoadKeepsTheDefaultsWithNoFileOrAnUnreadableOne()
         {
-            DeleteProfile();
+            Play.DeleteProfile();
             var Loaded = new GlobalState();
             Loaded.Load();
             Assert.Equal(0, Loaded.Gold);
@@ -54,7 +45,7 @@ namespace BattleSub.Tests
             Loaded.Load();
             Assert.Equal("Noname", Loaded.PlayerName);
             Assert.Equal(0, Loaded.HighScore);
-            DeleteProfile();
+            Play.DeleteProfile();
         }
     }
 }

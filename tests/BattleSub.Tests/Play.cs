@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using BattleSub;
+using LorbeRio;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -158,6 +162,83 @@ namespace BattleSub.Tests
             Press(A, () => Game._SelectDifficulty.TabBack);
             Press(DifficultyButton, () => View == Main.GameView.GameLoading);
             Until(() => View == Main.GameView.RunGame);
+            // Main's first frame in play catches up, in one burst of game steps, on all the time
+            // spent outside play since the start: let it pass before a test sets anything up.
+            Frames(1);
+        }
+
+        public SpriteEntity Live(int EntityType, int TagInfo)
+        {
+            return Running._SeaEnemies.Fish.FirstOrDefault(f => f.Animation.IsVisible && !f.IsRemoving && f.EntityType == EntityType && f.TagInfo == TagInfo);
+        }
+
+        /// <summary>
+        /// Waits for a live entity of that kind, then moves it onto the sub.
+        /// </summary>
+        public SpriteEntity Touch(int EntityType, int TagInfo)
+        {
+            Until(() => Live(EntityType, TagInfo) != null);
+            SpriteEntity s = Live(EntityType, TagInfo);
+            s.RelativeX = (int)Running._X;
+            s.RelativeY = (int)Running._Y;
+            Frames(3);
+            return s;
+        }
+
+        /// <summary>
+        /// Puts a hostile still, level with the sub's top torpedo and ahead of the sub.
+        /// </summary>
+        public void InFront(SpriteEntity Fish, int Distance)
+        {
+            Fish.SpeedX = 0;
+            Fish.SpeedY = 0;
+            if (Running._Sub.Animation.CurrentEffect == SpriteEffects.None)
+                Fish.RelativeX = (int)Running._X + Distance;
+            else
+                Fish.RelativeX = (int)Running._X - Distance;
+            Fish.RelativeY = (int)Running._Y - 30;
+        }
+
+        /// <summary>
+        /// Brings a hostile down to its last hit and torpedoes it.
+        /// </summary>
+        public void Kill(SpriteEntity Fish)
+        {
+            Fish.Health = 1;
+            InFront(Fish, 100 + Fish.Animation.CurrentTexture.Width);
+            Press(A, () => Fish.IsRemoving);
+        }
+
+        /// <summary>
+        /// Hides the regular fish near the sub, so that none bumps into it while a test measures.
+        /// </summary>
+        public void HideNearbyFish()
+        {
+            foreach (SpriteEntity f in Running._SeaEnemies.Fish)
+                if (f.EntityType == 1 && f.TagInfo <= 5 && Math.Abs(f.RelativeX - Running._X) < 800)
+                    f.Animation.IsVisible = false;
+        }
+
+        public void Surface()
+        {
+            Running._Y = 2390;
+            Until(() => Running._Sub.Animation.WhichAnimation == AnimationSequence.WhichAnimationToShow.Three);
+        }
+
+        public void ToBase()
+        {
+            Running._X = 150;
+            Running._Y = 2300;
+            Frames(3);
+        }
+
+        public static void DeleteProfile()
+        {
+            using (IsolatedStorageFile Store = IsolatedStorageFile.GetUserStoreForDomain())
+            {
+                if (Store.FileExists("GlobalState.txt"))
+                    Store.DeleteFile("GlobalState.txt");
+            }
         }
 
         public void Dispose()

@@ -11,22 +11,6 @@ namespace BattleSub.Tests
     /// </summary>
     public class SeaEnemiesTests
     {
-        static SpriteEntity Live(GameRunning g, int EntityType, int TagInfo)
-        {
-            return g._SeaEnemies.Fish.FirstOrDefault(f => f.Animation.IsVisible && !f.IsRemoving && f.EntityType == EntityType && f.TagInfo == TagInfo);
-        }
-
-        /// <summary>
-        /// Puts a hostile still, level with the sub's top torpedo and ahead of the unturned sub.
-        /// </summary>
-        static void InFront(GameRunning g, SpriteEntity Fish, int Distance)
-        {
-            Fish.SpeedX = 0;
-            Fish.SpeedY = 0;
-            Fish.RelativeX = (int)g._X + Distance;
-            Fish.RelativeY = (int)g._Y - 30;
-        }
-
         [Fact]
         public void TouchingTheHornMovesTheQuestToStageTwo()
         {
@@ -35,11 +19,8 @@ namespace BattleSub.Tests
                 p.NewGame(Play.A);
                 GameRunning g = p.Running;
                 Assert.Equal(1, g._Quests.PrimaryStage);
-                p.Until(() => Live(g, 2, 3) != null);
-                SpriteEntity Horn = Live(g, 2, 3);
-                Horn.RelativeX = (int)g._X;
-                Horn.RelativeY = (int)g._Y;
-                p.Until(() => g._Quests.PrimaryStage == 2, 10);
+                SpriteEntity Horn = p.Touch(2, 3);
+                Assert.Equal(2, g._Quests.PrimaryStage);
                 Assert.Equal(1, p.Game.GameState.Horn);
                 Assert.False(Horn.Animation.IsVisible);
             });
@@ -53,13 +34,12 @@ namespace BattleSub.Tests
                 p.NewGame(Play.A);
                 GameRunning g = p.Running;
                 g._Quests.UpdateSecondaryQuest(1, 1, 1);
-                p.Until(() => Live(g, 1, 1) != null);
-                SpriteEntity Fish = Live(g, 1, 1);
-                InFront(g, Fish, 150);
+                p.Until(() => p.Live(1, 1) != null);
+                SpriteEntity Fish = p.Live(1, 1);
                 int Score = p.Game.GameState.Score;
-                p.Press(Play.A, () => Fish.IsRemoving);
+                p.Kill(Fish);
                 // +50 for the kill, +100 for the quest, whose power-up drops where the fish was.
-                p.Until(() => Live(g, 0, 0) != null, 10);
+                p.Until(() => p.Live(0, 0) != null, 10);
                 Assert.True(p.Game.GameState.Score >= Score + 150);
                 // Shown for its removal time, then hidden (and free to be reused).
                 p.Frames(60);
@@ -94,15 +74,12 @@ namespace BattleSub.Tests
                 p.NewGame(Play.A);
                 GameRunning g = p.Running;
                 g._Quests.PrimaryStage = 7;
-                p.Until(() => Live(g, 1, 30) != null, 10);
-                SpriteEntity Boss = Live(g, 1, 30);
-                Boss.Health = 1;
-                InFront(g, Boss, 300);
-                p.Press(Play.A, () => Boss.IsRemoving);
+                p.Until(() => p.Live(1, 30) != null, 10);
+                p.Kill(p.Live(1, 30));
                 p.Until(() => g._Quests.PrimaryStage == 8, 10);
                 // No second boss comes.
                 p.Frames(30);
-                Assert.Null(Live(g, 1, 30));
+                Assert.Null(p.Live(1, 30));
             });
         }
     }

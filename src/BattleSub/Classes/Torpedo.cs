@@ -17,7 +17,7 @@ namespace BattleSub.Classes
 
         private Texture2D _Torpedo;
         private Texture2D _FireTorpedo;
-        private List<LorbeRio.SpriteEntity> _MyTorpedos;
+        internal List<LorbeRio.SpriteEntity> _MyTorpedos;
         private List<LorbeRio.SpriteEntity> _EnemyTorpedos;
         private PlayMusic _TorpedoSound;
         private PlayMusic _ExplosionSound;

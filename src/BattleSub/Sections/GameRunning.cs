@@ -135,7 +135,7 @@ namespace BattleSub.Sections
 
         private int _NumberOfBadies = 25;
 
-        private bool _IsDead = false;
+        internal bool _IsDead = false;
         private double _TimeDead = 0;
 
         private double _BetweenTorpedos = 0;
@@ -143,7 +143,7 @@ namespace BattleSub.Sections
         private int _BounceY = 0;
         private int _BounceX = 0;
 
-        private int _WorldNumber = 1;
+        internal int _WorldNumber = 1;
         private int _WorldLeft = 20;
         private int _WorldTop = 30;
         private int _WorldWidth = 3875;

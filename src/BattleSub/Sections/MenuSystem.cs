@@ -143,7 +143,7 @@ namespace BattleSub.Sections
             Help2 = 2,
             Help3 = 3
         }
-        MenuHelpView _HelpView = MenuHelpView.Menu;
+        internal MenuHelpView _HelpView = MenuHelpView.Menu;
 
         /// <summary>
         /// Returns to the menu and restarts the fade-in, which also blocks input until the fade
