@@ -119,7 +119,9 @@ namespace BattleSub.Tests
         {
             for (int i = 0; i < MaxFrames && !Condition(); i++)
                 Step();
-            Assert.True(Condition(), "not reached in " + MaxFrames + " frames; view " + View);
+            if (!Condition())
+                Assert.Fail("not reached in " + MaxFrames + " frames; view " + View
+                    + (Running == null ? "" : "; stage " + Running._Quests.PrimaryStage));
         }
 
         public void Set(int Button, bool Down)
@@ -178,6 +180,7 @@ namespace BattleSub.Tests
         public SpriteEntity Touch(int EntityType, int TagInfo)
         {
             Until(() => Live(EntityType, TagInfo) != null);
+            HideNearbyFish();
             SpriteEntity s = Live(EntityType, TagInfo);
             s.RelativeX = (int)Running._X;
             s.RelativeY = (int)Running._Y;
@@ -200,22 +203,26 @@ namespace BattleSub.Tests
         }
 
         /// <summary>
-        /// Brings a hostile down to its last hit and torpedoes it.
+        /// Brings a hostile down to its last hit and torpedoes it, keeping it ahead of the sub
+        /// whatever else moves it.
         /// </summary>
         public void Kill(SpriteEntity Fish)
         {
             Fish.Health = 1;
-            InFront(Fish, 100 + Fish.Animation.CurrentTexture.Width);
-            Press(A, () => Fish.IsRemoving);
+            Press(A, () =>
+            {
+                InFront(Fish, 100 + Fish.Animation.CurrentTexture.Width);
+                return Fish.IsRemoving;
+            });
         }
 
         /// <summary>
-        /// Hides the regular fish near the sub, so that none bumps into it while a test measures.
+        /// Hides the hostiles near the sub, so that none bumps into it while a test measures.
         /// </summary>
         public void HideNearbyFish()
         {
             foreach (SpriteEntity f in Running._SeaEnemies.Fish)
-                if (f.EntityType == 1 && f.TagInfo <= 5 && Math.Abs(f.RelativeX - Running._X) < 800)
+                if (f.EntityType == 1 && Math.Abs(f.RelativeX - Running._X) < 800 && Math.Abs(f.RelativeY - Running._Y) < 600)
                     f.Animation.IsVisible = false;
         }
 
@@ -227,8 +234,10 @@ namespace BattleSub.Tests
 
         public void ToBase()
         {
+            HideNearbyFish();
             Running._X = 150;
             Running._Y = 2300;
+            HideNearbyFish();
             Frames(3);
         }
 
