@@ -37,8 +37,8 @@ namespace BattleSub.Classes
         private int _Width = 3875;
         private int _Height = 2350;
 
-        // Bosses spawned in this world, so that a boss that is killed is not spawned again.
-        private int _BossesAdded = 0;
+        // The stage-7 boss has come, so that once it is killed it is not spawned again.
+        private bool _IsBossAdded = false;
 
         public SeaEnemies(Main G)
         {
@@ -118,7 +118,7 @@ namespace BattleSub.Classes
         {
             _Fish = new List<SpriteEntity>();
             _PodSprite = null;
-            _BossesAdded = 0;
+            _IsBossAdded = false;
         }
 
         /// <summary>
@@ -306,16 +306,13 @@ namespace BattleSub.Classes
                 KeepHostiles(27, 10, Left, Top, Width, Height, X, Y);
 
             // One boss at stage 7; at stage 36 two stay alive until Quests has counted two kills.
-            if (Stage == 7 && _BossesAdded == 0)
+            if (Stage == 7 && !_IsBossAdded)
             {
                 KeepHostiles(30, 1, Left, Top, Width, Height, X, Y);
-                _BossesAdded = CountLive(1, 30);
+                _IsBossAdded = CountLive(1, 30) > 0;
             }
             if (Stage == 36)
-            {
                 KeepHostiles(30, 2, Left, Top, Width, Height, X, Y);
-                _BossesAdded = CountLive(1, 30);
-            }
 
             KeepPickups(2, _GoldPod, 3, Left, Top, Width, Height, X, Y);
             KeepPickups(1, _Bubble, 5, Left, Top, Width, Height, X, Y);
@@ -476,7 +473,7 @@ namespace BattleSub.Classes
             }
 
             // Nothing else ends stage 7: it moves on once the boss is gone.
-            if (q.PrimaryStage == 7 && _BossesAdded > 0 && !IsBossAlive)
+            if (q.PrimaryStage == 7 && _IsBossAdded && !IsBossAlive)
             {
                 q.PrimaryStage = 8;
             }
