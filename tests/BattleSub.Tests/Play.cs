@@ -222,7 +222,7 @@ namespace BattleSub.Tests
         public void HideNearbyFish()
         {
             foreach (SpriteEntity f in Running._SeaEnemies.Fish)
-                if (f.EntityType == 1 && Math.Abs(f.RelativeX - Running._X) < 800 && Math.Abs(f.RelativeY - Running._Y) < 600)
+                if (f.EntityType == 1 && Math.Abs(f.RelativeX - Running._X) < 1200 && Math.Abs(f.RelativeY - Running._Y) < 600)
                     f.Animation.IsVisible = false;
         }
 

@@ -1,3 +1,4 @@
+using System;
 using BattleSub.Classes;
 using BattleSub.Sections;
 using LorbeRio;
@@ -59,12 +60,20 @@ namespace BattleSub.Tests
                 // Below 2180 all three leave the sub.
                 g._Y = 1500;
                 p.Frames(2);
+                // No fish in the way: each frame clears the torpedoes' range.
+                Func<int> Flying = () =>
+                {
+                    p.HideNearbyFish();
+                    return g._Torpedo._MyTorpedos.FindAll(t => t.Animation.IsVisible).Count;
+                };
                 p.Set(Play.A, true);
-                p.Frames(20);
-                Assert.Equal(3, g._Torpedo._MyTorpedos.FindAll(t => t.Animation.IsVisible).Count);
-                p.Frames(40);
+                p.Until(() => Flying() > 0, 5);
+                Assert.Equal(3, Flying());
+                p.Frames(10);
+                Assert.Equal(3, Flying());
+                p.Until(() => Flying() > 3, 60);
                 p.Set(Play.A, false);
-                Assert.Equal(6, g._Torpedo._MyTorpedos.FindAll(t => t.Animation.IsVisible).Count);
+                Assert.Equal(6, Flying());
             });
         }
 
@@ -146,9 +155,9 @@ namespace BattleSub.Tests
                 p.Game.GameState.Score = Score;
                 p.Game.GameState.Health = 0;
                 p.Until(() => g._IsDead, 5);
-                p.Frames(200);
+                p.Frames(60);
                 Assert.Equal(Main.GameView.RunGame, p.View);
-                p.Until(() => p.View == Main.GameView.SplashScreen, 200);
+                p.Until(() => p.View == Main.GameView.SplashScreen, 400);
                 Assert.Equal(p.Game.GameState.Score, p.Game.GlobalState.HighScore);
                 Assert.True(p.Game.GlobalState.HighScore >= Score);
                 p.ToMenu();

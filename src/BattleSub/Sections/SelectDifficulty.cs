@@ -354,7 +354,7 @@ namespace BattleSub.Sections
             {
                 spriteBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.BackToFront, Microsoft.Xna.Framework.Graphics.BlendState.AlphaBlend);
 
-                // Clamp keeps the byte cast in range, since the fade can end slightly below 0.
+                // Clamp keeps the alpha in 0..255, since the fade can end slightly below 0.
                 Microsoft.Xna.Framework.Color color = new Microsoft.Xna.Framework.Color(255, 255, 255, (int)Microsoft.Xna.Framework.MathHelper.Clamp(_PercentFade, 0, 255));
 
 
