@@ -31,11 +31,10 @@ namespace BattleSub.Classes
         private Texture2D _Arm;
         private Texture2D _Dish;
 
-        // The box from the last AddEnemies or AddSpecial call, which CountFish splits into quarters.
+        // The box's width from the last AddEnemies or AddSpecial call, which CountFish splits into
+        // quarters.
         private int _Left = 20;
-        private int _Top = 30;
         private int _Width = 3875;
-        private int _Height = 2350;
 
         // The stage-7 boss has come, so that once it is killed it is not spawned again.
         private bool _IsBossAdded = false;
@@ -270,9 +269,7 @@ namespace BattleSub.Classes
         public void AddEnemies(int NumberOfBadies, double TimeAnimation, int Left, int Top, int Width, int Height, float X, float Y, SpriteEntity Sub, ref Quests q)
         {
             _Left = Left;
-            _Top = Top;
             _Width = Width;
-            _Height = Height;
             int Stage = q.PrimaryStage;
 
             int Regular = 0;
@@ -325,9 +322,7 @@ namespace BattleSub.Classes
         public void AddSpecial(int type, int Left, int Top, int Width, int Height)
         {
             _Left = Left;
-            _Top = Top;
             _Width = Width;
-            _Height = Height;
             int LowX = Left;
             int HighX = Left + Width;
             if (type == 4)
