@@ -101,12 +101,16 @@ namespace BattleSub.Tests
                 p.Touch(2, 2);
                 Assert.InRange(p.Game.GlobalState.Gold, Gold + 7, Gold + 21);
 
+                // Each pickup right after an oxygen tick, so that no tick falls in between.
+                p.Until(() => p.Live(2, 1) != null);
                 s.Oxygen = 20;
+                p.Until(() => s.Oxygen == 19, 100);
                 p.Touch(2, 1);
-                Assert.Equal(70, s.Oxygen);
+                Assert.Equal(69, s.Oxygen);
 
                 s.Health = 50;
                 s.Oxygen = 50;
+                p.Until(() => s.Oxygen == 49, 100);
                 g._SeaEnemies.AddPowerup((int)g._X, (int)g._Y);
                 p.Frames(3);
                 Assert.True(s.Health == 100 || s.Oxygen == 100 || s.Shots == 2);
