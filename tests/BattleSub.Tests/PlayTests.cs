@@ -39,6 +39,7 @@ namespace BattleSub.Tests
                 // No oxygen: ten health a second (on normal).
                 p.HideNearbyFish();
                 s.Oxygen = 0;
+                s.Health = 100;
                 p.Until(() => s.Health < 100, 120);
                 Assert.Equal(90, s.Health);
 
@@ -85,7 +86,10 @@ namespace BattleSub.Tests
                 p.NewGame(Play.B);
                 GameRunning g = p.Running;
                 CurrentGameState s = p.Game.GameState;
+                // A hit in the first frame's catch-up blocks hits for a second: let it pass.
                 p.HideNearbyFish();
+                p.Frames(90);
+                s.Health = 100;
                 p.Until(() => p.Live(1, 1) != null);
                 SpriteEntity Fish = p.Live(1, 1);
                 Fish.SpeedX = 4;
