@@ -1,6 +1,8 @@
 using System.Linq;
+using BattleSub.Classes;
 using BattleSub.Sections;
 using LorbeRio;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace BattleSub.Tests
@@ -63,6 +65,34 @@ namespace BattleSub.Tests
                 Assert.True(Q4 >= g._Battleship.TotalPerWave + 1);
                 Assert.Contains(g._SeaEnemies.Fish, f => f.Animation.IsVisible && f.EntityType == 1 && f.TagInfo == 3
                     && f.RelativeX >= 20 + 3875 * 3 / 4);
+            });
+        }
+
+        [Fact]
+        public void AWaveAttackerWaitingAtTheSurfaceIsTorpedoedFromTheSurface()
+        {
+            Play.Run(p =>
+            {
+                p.NewGame(Play.A);
+                GameRunning g = p.Running;
+                Battleship bs = g._Battleship;
+                g._Quests.PrimaryStage = 3;
+                p.Frames(2);
+                bs.SpriteBattleship.RelativeX = 3790;
+                p.Until(() => bs.BattleshipState == Battleship.ShipState.WaveAttack);
+                // Wave 1's attackers dive to 2400, the surface, and wait there.
+                SpriteEntity Attacker = null;
+                p.Until(() => (Attacker = g._SeaEnemies.Fish.FirstOrDefault(f => f.Animation.IsVisible && !f.IsRemoving
+                    && f.EntityType == 1 && f.TagInfo == 4 && f.RelativeY >= 2400)) != null, 1800);
+                g._Quests.MobCountChange(4, bs.TotalPerWave - 1);
+                // Surfaced, level with it, 300 away and facing it; only the top torpedo fires here.
+                p.Press(Play.A, () =>
+                {
+                    g._X = Attacker.RelativeX + (g._Sub.Animation.CurrentEffect == SpriteEffects.None ? -300 : 300);
+                    g._Y = 2400;
+                    return Attacker.IsRemoving;
+                });
+                p.Until(() => bs.WaveAttack == 2, 10);
             });
         }
 
