@@ -722,8 +722,8 @@ namespace BattleSub
                     }
 
                     var currentTime = gameTime.TotalGameTime.Ticks;
-                    // Measures the ticks since the last frame spent in RunGame. currentTime only
-                    // advances while this view is active.
+                    // Measures the ticks since the last frame. The other views keep
+                    // this.currentTime up to date, so time spent outside play is not caught up.
                     var newTime = currentTime - this.currentTime;
                     this.currentTime = currentTime;
 
@@ -745,6 +745,7 @@ namespace BattleSub
                 }
                 else
                 {
+                    this.currentTime = gameTime.TotalGameTime.Ticks;
                     if (_GameView == GameView.SplashScreen)
                     {
                         // The fade drops by 4 per frame from 255, so the black overlay clears

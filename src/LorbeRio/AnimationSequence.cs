@@ -659,9 +659,9 @@ namespace LorbeRio
 
             if (OverlayTexture != null)
             {
-                // This reads _CurrentTexture.Width, so an overlay needs a current frame to have
-                // fired first.
-                if (OverlayTexture.Width < _CurrentTexture.Width)
+                // With no current frame (none fired yet, or a rotation or offset step fired last)
+                // the overlay is drawn uncentred.
+                if (_CurrentTexture != null && OverlayTexture.Width < _CurrentTexture.Width)
                 {
                     // Centres a narrower overlay on the frame. For example, a 64x64 frame with a
                     // 32x16 overlay gives addX = 32 - 16 = 16 and YY = 32 - 8 = 24. These offsets

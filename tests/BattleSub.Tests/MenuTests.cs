@@ -43,6 +43,11 @@ namespace BattleSub.Tests
                 p.Press(Play.A, () => p.Game._SelectDifficulty.TabBack);
                 p.Press(Play.X, () => p.View == Main.GameView.GameLoading);
                 p.Until(() => p.View == Main.GameView.RunGame);
+                // The first frame of play runs that frame's game time, not the time spent in
+                // the menus: oxygen drops by one a second.
+                int Oxygen = p.Game.GameState.Oxygen;
+                p.Frames(1);
+                Assert.True(Oxygen - p.Game.GameState.Oxygen <= 1);
                 Assert.Equal(2, p.Game.GameState.Difficulty);
                 Assert.Equal(1, p.Running._WorldNumber);
                 Assert.Equal(1, p.Running._Quests.PrimaryStage);

@@ -164,9 +164,6 @@ namespace BattleSub.Tests
             Press(A, () => Game._SelectDifficulty.TabBack);
             Press(DifficultyButton, () => View == Main.GameView.GameLoading);
             Until(() => View == Main.GameView.RunGame);
-            // Main's first frame in play catches up, in one burst of game steps, on all the time
-            // spent outside play since the start: let it pass before a test sets anything up.
-            Frames(1);
         }
 
         public SpriteEntity Live(int EntityType, int TagInfo)

@@ -60,7 +60,8 @@ namespace BattleSub.Tests
                 p.Game.GameState.Shots = 3;
                 // Below 2180 all three leave the sub.
                 g._Y = 1500;
-                p.Frames(2);
+                // The first volley waits for half a second of play.
+                p.Frames(40);
                 // No fish in the way: each frame clears the torpedoes' range.
                 Func<int> Flying = () =>
                 {
@@ -86,7 +87,7 @@ namespace BattleSub.Tests
                 p.NewGame(Play.B);
                 GameRunning g = p.Running;
                 CurrentGameState s = p.Game.GameState;
-                // A hit in the first frame's catch-up blocks hits for a second: let it pass.
+                // A hit before the nearby fish are hidden blocks hits for a second: let it pass.
                 p.HideNearbyFish();
                 p.Frames(90);
                 s.Health = 100;

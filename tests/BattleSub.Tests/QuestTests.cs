@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using BattleSub.Classes;
 using BattleSub.Sections;
+using LorbeRio;
 using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 
@@ -32,16 +34,31 @@ namespace BattleSub.Tests
             p.Until(() => bs.BattleshipState == Battleship.ShipState.WaveAttack);
             for (int Wave = 1; Wave <= 4; Wave++)
             {
+                int Kind = (Wave % 2 == 1) ? 4 : 3;
                 if (Wave == 3)
                 {
                     Assert.Equal(Battleship.ShipState.Pause, bs.BattleshipState);
+                    // Wave 2 used up its attack time; wave 3 gets its own, and its attackers rise.
+                    bs._DelayWaveAttack = 0;
                     bs.SpriteBattleship.RelativeX = 2990;
                     p.Until(() => bs.WaveAttack == 3 && bs.BattleshipState == Battleship.ShipState.WaveAttack);
+                    p.Frames(15);
+                    SpriteEntity Attacker = g._SeaEnemies.Fish.First(f => f.Animation.IsVisible && !f.IsRemoving && f.EntityType == 1 && f.TagInfo == Kind && f.RelativeY < 2300);
+                    int Y = Attacker.RelativeY;
+                    p.Frames(5);
+                    Assert.True(Attacker.RelativeY > Y);
                 }
-                int Kind = (Wave % 2 == 1) ? 4 : 3;
                 // The ship spawns the wave, and zeroes its count, on its next move.
                 p.Frames(15);
+                if (Wave == 1)
+                    g._Quests.UpdateSecondaryQuest(1, 1, 1);
                 g._Quests.MobCountChange(Kind, bs.TotalPerWave - 1);
+                if (Wave == 1)
+                {
+                    // A secondary kill quest finished during the wave keeps the wave's count.
+                    p.Until(() => p.Live(1, 1) != null);
+                    p.Kill(p.Live(1, 1));
+                }
                 p.Kill(p.Live(1, Kind));
                 if (Wave == 1 || Wave == 3)
                     p.Until(() => bs.WaveAttack == Wave + 1, 10);

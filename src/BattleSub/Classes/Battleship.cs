@@ -49,7 +49,7 @@ namespace BattleSub.Classes
         bool _IsBaseOn = true;
         double _ShipLastMoved = 0;
         int _WaveAttack = 1;
-        double _DelayWaveAttack = 180;
+        internal double _DelayWaveAttack = 180;
         bool _IsNewWaveAttack = false;
         int _TotalPerWave = 3;
         double _DelayBeforeStart = 0;
@@ -270,6 +270,7 @@ namespace BattleSub.Classes
                     {
                         _IsNewWaveAttack = true;
                         _WaveAttack++;
+                        _DelayWaveAttack = 180;
                         if (q.PrimaryStage == 3)
                         {
                             lvl.Message = "Defend the Refugees!";
@@ -370,7 +371,7 @@ namespace BattleSub.Classes
                                         if (SE1.SpeedX < 0)
                                             SE1.Animation.CurrentRotate = 0.2f;
                                         else
-                                            SE1.Animation.CurrentRotate = 0.2f;
+                                            SE1.Animation.CurrentRotate = -0.2f;
                                     }
                                     else
                                     {

@@ -39,7 +39,7 @@ namespace BattleSub.Classes
             _MessageTimer = 0;
             _MessageLeft = 366;
         }
-        public int Level { get { return _Level; } set { if (_LevelTimer != value) { _Level = value; _LevelTimer = 4; } } }
+        public int Level { get { return _Level; } set { if (_Level != value) { _Level = value; _LevelTimer = 4; } } }
         /// <summary>
         /// Every assignment restarts the 5-unit display timer, even when the text is the same.
         /// </summary>

@@ -56,16 +56,16 @@ namespace BattleSub.Classes
                         int height = 0;
                         height = MainSub.Animation.CurrentTexture.Height;
                         // During these stages the sub's hit box is stretched downward, presumably
-                        // to cover a grabbing claw hanging below it. Stages 12 and 28 add 120
-                        // pixels, and stages 15 and 18 add 68.
-                        if (q.PrimaryStage == 12 || q.PrimaryStage == 28)
+                        // to cover a grabbing claw hanging below it. Stages 12 and 29 add 120
+                        // pixels, and stages 15, 18, 32 and 35 add 68.
+                        if (q.PrimaryStage == 12 || q.PrimaryStage == 29)
                             height += 120;
 
 
-                        if (q.PrimaryStage == 15)
+                        if (q.PrimaryStage == 15 || q.PrimaryStage == 32)
                             height += 68;
 
-                        if (q.PrimaryStage == 18)
+                        if (q.PrimaryStage == 18 || q.PrimaryStage == 35)
                             height += 68;
 
 
@@ -81,7 +81,7 @@ namespace BattleSub.Classes
                         {
                             // Knock the sub back opposite its motion at five times the speed. For
                             // example, MovingX 3 gives BounceX -15, which the code below spends 10
-                            // per frame.
+                            // and then 5.
                             BounceX = (int)(-(MovingX * 5));
                             BounceY = (int)(-(MovingY * 5));
                             // A stationary sub would not bounce at all, so it is pushed along with
@@ -114,8 +114,7 @@ namespace BattleSub.Classes
                                 }
                             }
                             // Any hostile hit during a claw stage knocks the quest back two
-                            // stages, for example 12 to 10. Stage 28 gets the taller hit box but
-                            // is not rolled back here.
+                            // stages, for example 12 to 10.
                             if (q.PrimaryStage == 12)
                             {
                                 q.PrimaryStage = 10;
@@ -182,9 +181,8 @@ namespace BattleSub.Classes
                         
 
 
-                        // Only advances the quest at the listed stages. The break ends the whole
-                        // scan for this frame and skips the hide and sound below, so the item
-                        // stays visible and can trigger again.
+                        // Only advances the quest at the listed stages. The continue skips the
+                        // hide and sound below, so the item stays visible and can trigger again.
                         if (se.Fish[i].EntityType == 2 && se.Fish[i].TagInfo==34)
                         {
 
@@ -196,7 +194,7 @@ namespace BattleSub.Classes
                                 q.PrimaryStage += 1;
                             }
 
-                            break;
+                            continue;
                         }
 
                         // An EntityType 2 item with no special tag gives +50 oxygen. Tagged items
@@ -222,7 +220,7 @@ namespace BattleSub.Classes
                             //Make sure horn shows as true
                             cs.Horn = 1;
                             if (q.PrimaryStage == 11 || q.PrimaryStage == 14 || q.PrimaryStage == 17 ||
-                                q.PrimaryStage == 27 || q.PrimaryStage == 30)
+                                q.PrimaryStage == 28 || q.PrimaryStage == 31 || q.PrimaryStage == 34)
                                 cs.Horn = 0;
 
                             //Oh ho ho!  I need to start the stirring for the next one's pod.
@@ -319,14 +317,14 @@ namespace BattleSub.Classes
             // bounce never passes zero. BounceX -15 gives -5, then 0.
             if (BounceX < 0)
             {
-                MovingX -= 10;
+                MovingX -= Math.Min(10, -BounceX);
                 BounceX += 10;
                 if (BounceX > 0)
                     BounceX = 0;
             }
             if (BounceX > 0)
             {
-                MovingX += 10;
+                MovingX += Math.Min(10, BounceX);
                 BounceX -= 10;
                 if (BounceX < 0)
                     BounceX = 0;
@@ -334,14 +332,14 @@ namespace BattleSub.Classes
 
             if (BounceY < 0)
             {
-                MovingY -= 10;
+                MovingY -= Math.Min(10, -BounceY);
                 BounceY += 10;
                 if (BounceY > 0)
                     BounceY = 0;
             }
             if (BounceY > 0)
             {
-                MovingY += 10;
+                MovingY += Math.Min(10, BounceY);
                 BounceY -= 10;
                 if (BounceY < 0)
                     BounceY = 0;

@@ -390,13 +390,16 @@ namespace BattleSub.Classes
 		}
 		/// <summary>
 		/// Types 27 and 25 are left alone so the jellyfish and invasion stage counts survive
-		/// secondary quest resets. NoMessage is not read.
+		/// secondary quest resets, and so are types 3 and 4 during ship defence (stages 3 and 26)
+		/// and type 30 during the two-boss stage (36), so wave and boss kills survive them too.
+		/// NoMessage is not read.
 		/// </summary>
 		public void ResetCounting(bool NoMessage)
 		{
 			for (int i = 0; i < 40; i++)
 			{
-				if (i != 27 && i != 25)
+				bool IsStageCount = ((i == 3 || i == 4) && (this._PrimaryStage == 3 || this._PrimaryStage == 26)) || (i == 30 && this._PrimaryStage == 36);
+				if (i != 27 && i != 25 && !IsStageCount)
 				{
 					this._MobCount[i] = 0;
 				}

@@ -218,17 +218,17 @@ namespace BattleSub.Sections
             if (_Rand.Next(2000) > 1000)
             {
                 if (_IsDriftingLeft == false)
-                    _IsDriftingLeft = false;
-                else
                     _IsDriftingLeft = true;
+                else
+                    _IsDriftingLeft = false;
             }
 
             if (_Rand.Next(2000) > 1000)
             {
                 if (_IsDriftingUp == false)
-                    _IsDriftingUp = false;
-                else
                     _IsDriftingUp = true;
+                else
+                    _IsDriftingUp = false;
             }
 
             _TextBox = _RemGame.Content.Load<Texture2D>("Menu\\TextBox2");
@@ -303,17 +303,17 @@ namespace BattleSub.Sections
                     if (_Rand.Next(2000) > 1990)
                     {
                         if (_IsDriftingLeft == false)
-                            _IsDriftingLeft = false;
-                        else
                             _IsDriftingLeft = true;
+                        else
+                            _IsDriftingLeft = false;
                     }
 
                     if (_Rand.Next(2000) > 1990)
                     {
                         if (_IsDriftingUp == false)
-                            _IsDriftingUp = false;
-                        else
                             _IsDriftingUp = true;
+                        else
+                            _IsDriftingUp = false;
                         // Next(5) gives 0 to 4, so the new factor is 1 to 5 pixels per step.
                         _DriffFactor = _Rand.Next(5) + 1;
                     }
@@ -626,8 +626,8 @@ namespace BattleSub.Sections
                 // range a color component accepts.
                 Color tempcolor = new Color(255, 255, 255, (int)MathHelper.Clamp(_PercentFade, 0, 255));
                 Rectangle destinationRectangle = new Rectangle(0, 0, _RemGame.GameWidth, _RemGame.GameHeight);
-                Rectangle sourcerectangle = new Rectangle(0, 0, _BackgroundBlackTransparency.Width, _BackgroundBlackTransparency.Height);
-                spriteBatch.Draw(_BackgroundBlackTransparency, destinationRectangle, sourcerectangle, tempcolor);
+                Rectangle sourcerectangle = new Rectangle(0, 0, _FadeBackgroundBlackTransparency.Width, _FadeBackgroundBlackTransparency.Height);
+                spriteBatch.Draw(_FadeBackgroundBlackTransparency, destinationRectangle, sourcerectangle, tempcolor);
 
                 spriteBatch.End();
             }

@@ -59,9 +59,8 @@ namespace BattleSub.Sections
             // below.
             if (_Delay <= 0)
             {
-                // Gold is checked once before all three buttons, so pressing several buttons in
-                // the same frame with only 100 gold can charge more than once and take Gold below
-                // zero.
+                // Only the first held button, in the order A, B, X, is bought in a frame, so
+                // several buttons held together charge 100 gold once.
                 if (_RemGame.GlobalState.Gold >= 100)
                 {
                     if (GamePad.GetState(_RemGame.ThePlayerIndex).IsButtonDown(Buttons.A))
@@ -73,14 +72,14 @@ namespace BattleSub.Sections
                         _RemGame.StartGame(true); // Happens to load everything
                     }
 
-                    if (GamePad.GetState(_RemGame.ThePlayerIndex).IsButtonDown(Buttons.B))
+                    else if (GamePad.GetState(_RemGame.ThePlayerIndex).IsButtonDown(Buttons.B))
                     {
                         _RemGame.AddOxygen();
                         _RemGame.GlobalState.Gold -= 100;
                         _RemGame.StartGame(true); // Happens to load everything
                     }
 
-                    if (GamePad.GetState(_RemGame.ThePlayerIndex).IsButtonDown(Buttons.X))
+                    else if (GamePad.GetState(_RemGame.ThePlayerIndex).IsButtonDown(Buttons.X))
                     {
                         _RemGame.AddTorpedo();
                         _RemGame.GlobalState.Gold -= 100;
