@@ -33,7 +33,7 @@ namespace BattleSub
         /// Length of one fixed game step in ticks, so the game runs at 45 steps per second: 10000 *
         /// 1000 / 45 = 222222 ticks, about 22.2 ms per step.
         /// </summary>
-        private const long dt = (long)TimeSpan.TicksPerMillisecond * 1000 / 45;
+        private const long dt = TimeSpan.TicksPerMillisecond * 1000 / 45;
         
         internal GameView _GameView = GameView.SplashScreen;
 

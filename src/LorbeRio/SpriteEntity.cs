@@ -313,12 +313,10 @@ namespace LorbeRio
             float TwoX1 = ee.Animation.AnimationLocation.X;
             float TwoY2 = ee.Animation.AnimationLocation.Y;
             float OneY1 = _AS.AnimationLocation.Y;
-            float adjX = 0;
-            float adjY = 0;
             // The push is one pixel more than this sprite's speed, with a minimum of 2. For
             // example, SpeedX = -3 gives adjX = 4.
-            adjX = Math.Abs(_SpeedX) + 1;
-            adjY = Math.Abs(_SpeedY) + 1;
+            float adjX = Math.Abs(_SpeedX) + 1;
+            float adjY = Math.Abs(_SpeedY) + 1;
             if (adjX < 2) adjX = 2;
             if (adjY < 2) adjY = 2;
             if (TwoX1 >= OneX1 && TwoX1 <= (OneX1 + _AS.CurrentTexture.Width))
@@ -357,8 +355,8 @@ namespace LorbeRio
         {
             if (_AS.AnimationTexture != null && ee.Animation.AnimationTexture != null)
             {
-                return Collides((float)_AS.AnimationLocation.X, (float)_AS.AnimationLocation.Y, (float)_AS.AnimationLocation.X + _AS.AnimationTexture.Width, (float)_AS.AnimationLocation.Y + _AS.AnimationTexture.Height,
-                    (float)ee.Animation.AnimationLocation.X, (float)ee.Animation.AnimationLocation.Y, (float)ee.Animation.AnimationLocation.X + ee.Animation.AnimationTexture.Width, (float)ee.Animation.AnimationLocation.Y + ee.Animation.AnimationTexture.Height);
+                return Collides(_AS.AnimationLocation.X, _AS.AnimationLocation.Y, _AS.AnimationLocation.X + _AS.AnimationTexture.Width, _AS.AnimationLocation.Y + _AS.AnimationTexture.Height,
+                    ee.Animation.AnimationLocation.X, ee.Animation.AnimationLocation.Y, ee.Animation.AnimationLocation.X + ee.Animation.AnimationTexture.Width, ee.Animation.AnimationLocation.Y + ee.Animation.AnimationTexture.Height);
             }
             else
                 return false;
@@ -368,7 +366,7 @@ namespace LorbeRio
         /// </summary>
         public bool Hit(float OneX1, float OneY1, float OneX2, float OneY2)
         {
-            return Collides((float)_AS.AnimationLocation.X, (float)_AS.AnimationLocation.Y, (float)_AS.AnimationLocation.X + _AS.AnimationTexture.Width, (float)_AS.AnimationLocation.Y + _AS.AnimationTexture.Height,
+            return Collides(_AS.AnimationLocation.X, _AS.AnimationLocation.Y, _AS.AnimationLocation.X + _AS.AnimationTexture.Width, _AS.AnimationLocation.Y + _AS.AnimationTexture.Height,
                 OneX1, OneY1, OneX2, OneY2);
         }
         /// <summary>

@@ -40,52 +40,47 @@ namespace BattleSub.Classes
         }
         public void DrawSections(ref SpriteBatch sb, int XPosition, float Y, int WorldNumber)
         {
-            float _Y1 = 0;
             // Each layer sits about 480 pixels above the next. The odd 1923, 1442 and 961 offsets
             // leave a one-pixel overlap so no seam shows. World 3 uses 1443 for its third layer
             // instead.
-            _Y1 = Y - (2403);
-            float _Y2 = 0;
-            _Y2 = Y - (1923);
+            float _Y1 = Y - (2403);
+            float _Y2 = Y - (1923);
             float _Y3 = 0;
             if (WorldNumber == 3)
                 _Y3 = Y - (1443);
             else
                 _Y3 = Y - (1442);
-            float _Y4 = 0;
-            _Y4 = Y - (961);
-            float _Y5 = 0;
-            _Y5 = Y - (480);
-            float _Y6 = 0;
-            _Y6 = Y - (0);
+            float _Y4 = Y - (961);
+            float _Y5 = Y - (480);
+            float _Y6 = Y - (0);
             // A layer is drawn only when its top is within one screen height, 480 pixels, of the
             // visible area.
             if (_Y1 >= -480 && _Y1 <= 480)
             {
-                sb.Draw(_Sky, new Rectangle((int)XPosition, (int)_Y1, 800, 480), Color.White);
+                sb.Draw(_Sky, new Rectangle(XPosition, (int)_Y1, 800, 480), Color.White);
             }
             if (_Y2 >= -480 && _Y2 <= 480)
             {
-                sb.Draw(_Waves, new Rectangle((int)XPosition, (int)_Y2, 800, 480), Color.White);
+                sb.Draw(_Waves, new Rectangle(XPosition, (int)_Y2, 800, 480), Color.White);
             }
             if (_Y3 >= -480 && _Y3 <= 480)
             {
-                sb.Draw(_Ocean, new Rectangle((int)XPosition, (int)_Y3, 800, 480), Color.White);
+                sb.Draw(_Ocean, new Rectangle(XPosition, (int)_Y3, 800, 480), Color.White);
             }
             // This guard must stay: the lower three textures are never loaded for world 3.
             if (_OceanLoaded != 3)
             {
                 if (_Y4 >= -480 && _Y4 <= 480)
                 {
-                    sb.Draw(_Middle, new Rectangle((int)XPosition, (int)_Y4, 800, 480), Color.White);
+                    sb.Draw(_Middle, new Rectangle(XPosition, (int)_Y4, 800, 480), Color.White);
                 }
                 if (_Y5 >= -480 && _Y5 <= 480)
                 {
-                    sb.Draw(_Deep, new Rectangle((int)XPosition, (int)_Y5, 800, 480), Color.White);
+                    sb.Draw(_Deep, new Rectangle(XPosition, (int)_Y5, 800, 480), Color.White);
                 }
                 if (_Y6 >= -480 && _Y6 <= 480)
                 {
-                    sb.Draw(_Sand, new Rectangle((int)XPosition, (int)_Y6, 800, 480), Color.White);
+                    sb.Draw(_Sand, new Rectangle(XPosition, (int)_Y6, 800, 480), Color.White);
                 }
             }
         }

@@ -90,9 +90,8 @@ namespace BattleSub.Classes
         {
             spriteBatch.Draw(Blank, Pos, Color.White);
             double _UnitWidth = Blank.Width / 100.0;
-            double _TotalRect = (int)(_UnitWidth * Total);
-            int _Width = (int)_TotalRect;
-            Rectangle rec = new Rectangle((int)Pos.X, (int)Pos.Y, (int)_Width, Full.Height);
+            int _Width = (int)(_UnitWidth * Total);
+            Rectangle rec = new Rectangle((int)Pos.X, (int)Pos.Y, _Width, Full.Height);
             spriteBatch.Draw(Full, rec, new Rectangle(0, 0, _Width, Full.Height), Color.White);
         }
     }

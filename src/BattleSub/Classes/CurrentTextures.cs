@@ -51,14 +51,12 @@ namespace BattleSub.Classes
         }
         public void DrawSeaFloor(ref SpriteBatch sb, float X, float Y, float EndY, float MinusY)
         {
-            float ActualY = 0;
-            ActualY = Y - EndY;
+            float ActualY = Y - EndY;
             // Skips both sea-floor layers unless the floor's offset from EndY lies within -480 to
             // 960.
             if (ActualY >= -480 && ActualY <= 960)
             {
-                int v = 0;
-                v = 35 + (int)Y - (int)MinusY;
+                int v = 35 + (int)Y - (int)MinusY;
                 // The back layer scrolls at 1.2 times X. The subtractions below fold the offset
                 // into 1 to 800 for X*1.2 up to 7200; for example, X=1000 gives 1200, which
                 // becomes 400.
@@ -114,18 +112,12 @@ namespace BattleSub.Classes
         /// </summary>
         public void Draw(ref SpriteBatch sb, float X, float Y, int WorldNumber)
         {
-            int x1 = 0;
-            int x2 = 0;
-            int x3 = 0;
-            int x4 = 0;
-            int x5 = 0;
-            int x6 = 0;
-            x1 = (int)Math.Floor(X - 0);
-            x2 = (int)Math.Floor(X - 800);
-            x3 = (int)Math.Floor(X - 1600);
-            x4 = (int)Math.Floor(X - 2400);
-            x5 = (int)Math.Floor(X - 3200);
-            x6 = (int)Math.Floor(X - 4000);
+            int x1 = (int)Math.Floor(X - 0);
+            int x2 = (int)Math.Floor(X - 800);
+            int x3 = (int)Math.Floor(X - 1600);
+            int x4 = (int)Math.Floor(X - 2400);
+            int x5 = (int)Math.Floor(X - 3200);
+            int x6 = (int)Math.Floor(X - 4000);
             if (x1 > -800 && x1 <= 800)
                 _One.DrawSections(ref sb, x1, Y, WorldNumber);
             if (x2 > -800 && x2 <= 800)

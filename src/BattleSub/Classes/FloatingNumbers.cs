@@ -78,11 +78,8 @@ namespace BattleSub.Classes
             {
                 if (e.IsVisible)
                 {
-                    int typ, Left;
-                    typ = 0;
-                    typ = SubY - e.RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
-                    Left = 0;
-                    Left = SubX - e.RelativeX + (int)_Sub.Animation.AnimationLocation.X;
+                    int typ = SubY - e.RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
+                    int Left = SubX - e.RelativeX + (int)_Sub.Animation.AnimationLocation.X;
                     // Same -100 to 900 and -100 to 580 visibility window as the torpedoes.
                     if ((Left > -100) && (Left <= 900))
                         if ((typ > -100) && (typ <= 580))

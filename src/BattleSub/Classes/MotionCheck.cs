@@ -44,17 +44,14 @@ namespace BattleSub.Classes
                         //Collided, go back
                         int RelX = se.Fish[i].RelativeX, RelY = se.Fish[i].RelativeY;
                         //New way for TXY and LRX 
-                        int TopY = 0;
                         // Screen position of the entity: sub world offset minus entity offset plus
                         // the sub's draw location. The +4 here and the -8 on the far edges shrink
                         // the entity's box by 4 pixels on each side, so grazing contact does not
                         // count.
-                        TopY = (int)SubY - se.Fish[i].RelativeY + (int)MainSub.Animation.AnimationLocation.Y + 4;
-                        int LeftX = 0;
-                        LeftX = (int)SubX - se.Fish[i].RelativeX + (int)MainSub.Animation.AnimationLocation.X + 4;
+                        int TopY = (int)SubY - se.Fish[i].RelativeY + (int)MainSub.Animation.AnimationLocation.Y + 4;
+                        int LeftX = (int)SubX - se.Fish[i].RelativeX + (int)MainSub.Animation.AnimationLocation.X + 4;
 
-                        int height = 0;
-                        height = MainSub.Animation.CurrentTexture.Height;
+                        int height = MainSub.Animation.CurrentTexture.Height;
                         // During these stages the sub's hit box is stretched downward, presumably
                         // to cover a grabbing claw hanging below it. Stages 12 and 29 add 120
                         // pixels, and stages 15, 18, 32 and 35 add 68.
@@ -159,10 +156,8 @@ namespace BattleSub.Classes
                     //Some items are important, and can't be avoided.
                     int RelX = se.Fish[i].RelativeX, RelY = se.Fish[i].RelativeY;
                     //New way for TXY and LRX 
-                    int TopY = 0;
-                    TopY = (int)SubY - se.Fish[i].RelativeY + (int)MainSub.Animation.AnimationLocation.Y;
-                    int LeftX = 0;
-                    LeftX = (int)SubX - se.Fish[i].RelativeX + (int)MainSub.Animation.AnimationLocation.X;
+                    int TopY = (int)SubY - se.Fish[i].RelativeY + (int)MainSub.Animation.AnimationLocation.Y;
+                    int LeftX = (int)SubX - se.Fish[i].RelativeX + (int)MainSub.Animation.AnimationLocation.X;
 
                     if (se.Fish[i].Collides(
                         MainSub.Animation.AnimationLocation.X, MainSub.Animation.AnimationLocation.Y,
@@ -171,10 +166,9 @@ namespace BattleSub.Classes
                         LeftX + se.Fish[i].Animation.CurrentTexture.Width, TopY + se.Fish[i].Animation.CurrentTexture.Height)
                         )
                     {
-                        int Items = 0;
                         // Next(4) gives 0 to 3, and 3 is folded into 1. The odds are 0 (oxygen)
                         // 1/4, 1 (health) 1/2, and 2 (torpedo) 1/4.
-                        Items = _Rand.Next(4);
+                        int Items = _Rand.Next(4);
                         
                         if (Items > 2)
                             Items = 1;
@@ -242,9 +236,8 @@ namespace BattleSub.Classes
                         if (se.Fish[i].EntityType == 2 && se.Fish[i].TagInfo == 2)
                         {
                             Items = -1;
-                            int theGold = 0;
                             // Next(15) + 7 yields 7 to 21 gold.
-                            theGold = _Rand.Next(15) + 7;
+                            int theGold = _Rand.Next(15) + 7;
                             fl.Add(theGold.ToString() + " gold!", MainSub.RelativeX, MainSub.RelativeY, 1, Color.White);
                             cs.AdjustScore(100);
                             g.Gold += theGold;

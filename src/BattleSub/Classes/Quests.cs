@@ -342,8 +342,7 @@ namespace BattleSub.Classes
 			// kill happened.
 			if (this._IsKillX)
 			{
-				int remaining = 0;
-				remaining = this._KillNumber - this._MobCount[this._KillType];
+				int remaining = this._KillNumber - this._MobCount[this._KillType];
 				if (remaining <= 0)
 				{
 					fl.Add("Quest complete!", _Sub.RelativeX + 100, _Sub.RelativeY + 25, 1.0, Color.Yellow);
@@ -458,8 +457,7 @@ namespace BattleSub.Classes
 			if (i == 0)
 			{
 				this._IsSpecialMob = true;
-				int previousKillType = 0;
-				previousKillType = this._KillType;
+				int previousKillType = this._KillType;
 				while (this._KillType == previousKillType)
 				{
 					i = this._Rand.Next(4);
@@ -475,8 +473,7 @@ namespace BattleSub.Classes
 			if (i == 1)
 			{
 				this._IsKillX = true;
-				int previousKillType = 0;
-				previousKillType = this._KillType;
+				int previousKillType = this._KillType;
 				while (this._KillType == previousKillType)
 				{
 					i = this._Rand.Next(6);
@@ -500,7 +497,7 @@ namespace BattleSub.Classes
 		{
 			// An alpha of 150 draws the horn icon partly see-through.
 			Color color = new Color(255, 255, 255, 150);
-			sb.Draw(this._HornIcon, new Vector2((float)X, (float)Y), color);
+			sb.Draw(this._HornIcon, new Vector2(X, Y), color);
 		}
 		/// <summary>
 		/// Panel positions are fixed pixel coordinates: the primary panel is at 670,75 and the
@@ -593,17 +590,15 @@ namespace BattleSub.Classes
 				if (this._ClawPositionY > 0.0)
 				{
 					int clawTop = 2403 - (int)this._ClawPositionY;
-					int clawY = 0;
-					clawY = SubY - clawTop - this._Claw.Height;
-					int clawX = 0;
-					clawX = SubX - _Sub.RelativeX + 360;
+					int clawY = SubY - clawTop - this._Claw.Height;
+					int clawX = SubX - _Sub.RelativeX + 360;
 					// The claw is drawn only when roughly on screen, between -200 and 1000 in X
 					// and between -500 and 680 in Y.
 					if (clawX > -200 && clawX <= 1000)
 					{
 						if (clawY > -500 && clawY <= 680)
 						{
-							sp.Draw(this._Claw, new Vector2((float)clawX, (float)clawY), Color.White);
+							sp.Draw(this._Claw, new Vector2(clawX, clawY), Color.White);
 						}
 					}
 				}
@@ -690,10 +685,9 @@ namespace BattleSub.Classes
 			if (this._IsKillX)
 			{
 				sp.Draw(se.GetEnemyImage(this._KillType), new Vector2(655f, 235f), null, Color.White, 0f, Vector2.Zero, 0.5f, SpriteEffects.FlipHorizontally, 1f);
-				int remaining = 0;
 				// This can go negative for one frame if kills overshoot before Update replaces the
 				// quest.
-				remaining = this._KillNumber - this._MobCount[this._KillType];
+				int remaining = this._KillNumber - this._MobCount[this._KillType];
 				sp.DrawString(this._QuestFont, "x " + remaining, new Vector2(735f, 240f), Color.Black);
 			}
 			if (this._IsSpecialMob)

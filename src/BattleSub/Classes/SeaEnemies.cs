@@ -503,9 +503,8 @@ namespace BattleSub.Classes
             {
                 if (s.Animation.IsVisible)
                 {
-                    int typ, Left;
-                    typ = SubY - s.RelativeY + 200;
-                    Left = SubX - s.RelativeX + 340;
+                    int typ = SubY - s.RelativeY + 200;
+                    int Left = SubX - s.RelativeX + 340;
                     if ((Left > -100) && (Left <= 900))
                         if ((typ > -100) && (typ <= 580))
                         {

@@ -230,18 +230,14 @@ namespace BattleSub.Classes
                                 if ((se.Fish[c].TagInfo != 2) && (!se.Fish[c].IsRemoving) && (_MyTorpedos[b].Animation.IsVisible))
                                 {
                                     // Test collision for each fish
-                                    int y1 = 0;
-                                    int x1 = 0;
                                     // Both boxes go through the same world-to-screen shift (SubX
                                     // minus RelativeX plus the sub's screen X), so the overlap
                                     // test is consistent whatever that offset is.
-                                    y1 = SubY - se.Fish[c].RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
-                                    x1 = SubX - se.Fish[c].RelativeX + (int)_Sub.Animation.AnimationLocation.X;
+                                    int y1 = SubY - se.Fish[c].RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
+                                    int x1 = SubX - se.Fish[c].RelativeX + (int)_Sub.Animation.AnimationLocation.X;
 
-                                    int y = 0;
-                                    int x = 0;
-                                    y = SubY - _MyTorpedos[b].RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
-                                    x = SubX - _MyTorpedos[b].RelativeX + (int)_Sub.Animation.AnimationLocation.X;
+                                    int y = SubY - _MyTorpedos[b].RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
+                                    int x = SubX - _MyTorpedos[b].RelativeX + (int)_Sub.Animation.AnimationLocation.X;
                                     if (se.Fish[c].Collides(x1, y1, x1 + se.Fish[c].Animation.CurrentTexture.Width, y1 + se.Fish[c].Animation.CurrentTexture.Height,
                                         x, y, x + _MyTorpedos[b].Animation.CurrentTexture.Width, y + _MyTorpedos[b].Animation.CurrentTexture.Height))
                                     {
@@ -335,15 +331,11 @@ namespace BattleSub.Classes
                     else
                     {
                         // Test for a hit against the sub
-                        int y1 = 0;
-                        int x1 = 0;
-                        y1 = SubY - _Sub.RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
-                        x1 = SubX - _Sub.RelativeX + (int)_Sub.Animation.AnimationLocation.X;
+                        int y1 = SubY - _Sub.RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
+                        int x1 = SubX - _Sub.RelativeX + (int)_Sub.Animation.AnimationLocation.X;
 
-                        int y = 0;
-                        int x = 0;
-                        y = SubY - _EnemyTorpedos[b].RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
-                        x = SubX - _EnemyTorpedos[b].RelativeX + (int)_Sub.Animation.AnimationLocation.X;
+                        int y = SubY - _EnemyTorpedos[b].RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
+                        int x = SubX - _EnemyTorpedos[b].RelativeX + (int)_Sub.Animation.AnimationLocation.X;
                         if (_Sub.Collides(x1, y1, x1 + _Sub.Animation.CurrentTexture.Width, y1 + _Sub.Animation.CurrentTexture.Height,
                             x, y, x + _EnemyTorpedos[b].Animation.CurrentTexture.Width, y + _EnemyTorpedos[b].Animation.CurrentTexture.Height)
                             && _EnemyTorpedos[b].EntityType == 3)
@@ -419,13 +411,10 @@ namespace BattleSub.Classes
             {
                 if (s.Animation.IsVisible)
                 {
-                    int typ, Left;
-                    typ = 0;
                     // Player torpedoes use fixed offsets 340 and 200 for the sub's screen
                     // position, while enemy torpedoes use the sub's current AnimationLocation.
-                    typ = SubY - s.RelativeY + 200;
-                    Left = 0;
-                    Left = SubX - s.RelativeX + 340;
+                    int typ = SubY - s.RelativeY + 200;
+                    int Left = SubX - s.RelativeX + 340;
                     // Skips drawing outside -100 to 900 across and -100 to 580 down, leaving a 100
                     // unit margin for partly visible sprites.
                     if ((Left > -100) && (Left <= 900))
@@ -441,11 +430,8 @@ namespace BattleSub.Classes
             {
                 if (s.Animation.IsVisible)
                 {
-                    int typ, Left;
-                    typ = 0;
-                    typ = SubY - s.RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
-                    Left = 0;
-                    Left = SubX - s.RelativeX + (int)_Sub.Animation.AnimationLocation.X;
+                    int typ = SubY - s.RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
+                    int Left = SubX - s.RelativeX + (int)_Sub.Animation.AnimationLocation.X;
                     if ((Left > -100) && (Left <= 900))
                         if ((typ > -100) && (typ <= 580))
                         {

@@ -61,32 +61,32 @@ namespace BattleSub.Classes
                 xx2 = SubX - 4000;
                 if (!(xx2 <= -800) && !(xx2 > 3200))
                 {
-                    sp.Draw(_Waves1, new Vector2((float)xx2, (float)xx), Color.White);
+                    sp.Draw(_Waves1, new Vector2(xx2, xx), Color.White);
                 }
                 xx2 = SubX - 3200;
                 if (!(xx2 <= -800) && !(xx2 > 3200))
                 {
-                    sp.Draw(_Waves2, new Vector2((float)xx2, (float)xx), Color.White);
+                    sp.Draw(_Waves2, new Vector2(xx2, xx), Color.White);
                 }
                 xx2 = SubX - 2400;
                 if (!(xx2 <= -800) && !(xx2 > 3200))
                 {
-                    sp.Draw(_Waves3, new Vector2((float)xx2, (float)xx), Color.White);
+                    sp.Draw(_Waves3, new Vector2(xx2, xx), Color.White);
                 }
                 xx2 = SubX - 1600;
                 if (!(xx2 <= -800) && !(xx2 > 3200))
                 {
-                    sp.Draw(_Waves4, new Vector2((float)xx2, (float)xx), Color.White);
+                    sp.Draw(_Waves4, new Vector2(xx2, xx), Color.White);
                 }
                 xx2 = SubX - 800;
                 if (!(xx2 <= -800) && !(xx2 > 3200))
                 {
-                    sp.Draw(_Waves5, new Vector2((float)xx2, (float)xx), Color.White);
+                    sp.Draw(_Waves5, new Vector2(xx2, xx), Color.White);
                 }
                 xx2 = SubX;
                 if (!(xx2 <= -800) && !(xx2 > 3200))
                 {
-                    sp.Draw(_Waves6, new Vector2((float)xx2, (float)xx), Color.White);
+                    sp.Draw(_Waves6, new Vector2(xx2, xx), Color.White);
                 }
             }
         }

@@ -578,13 +578,13 @@ namespace BattleSub.Sections
                 // being clamped to 12.
                 if (_Quests.PrimaryStage == 12 || _Quests.PrimaryStage == 15 || _Quests.PrimaryStage == 18)
                 {
-                    YMotion += (float)(GamePad.GetState(_RemGame.ThePlayerIndex).ThumbSticks.Left.Y * 3);
-                    XMotion += (float)(-GamePad.GetState(_RemGame.ThePlayerIndex).ThumbSticks.Left.X * 3);
+                    YMotion += GamePad.GetState(_RemGame.ThePlayerIndex).ThumbSticks.Left.Y * 3;
+                    XMotion += -GamePad.GetState(_RemGame.ThePlayerIndex).ThumbSticks.Left.X * 3;
                 }
                 else
                 {
-                    YMotion += (float)(GamePad.GetState(_RemGame.ThePlayerIndex).ThumbSticks.Left.Y * 60);
-                    XMotion += (float)(-GamePad.GetState(_RemGame.ThePlayerIndex).ThumbSticks.Left.X * 60);
+                    YMotion += GamePad.GetState(_RemGame.ThePlayerIndex).ThumbSticks.Left.Y * 60;
+                    XMotion += -GamePad.GetState(_RemGame.ThePlayerIndex).ThumbSticks.Left.X * 60;
                 }
 
                 // D-pad presses replace stick input. They do not add to it.
@@ -1035,14 +1035,11 @@ namespace BattleSub.Sections
         /// </summary>
         private void CheckPodPosition()
         {
-            int X = 0;
-            int Y = 0;
+            int X = _Sub.RelativeX - 35;
+            int Y = _Sub.RelativeY - 100;
 
             int XRate = 10;
             int YRate = 10;
-
-            X = _Sub.RelativeX - 35;
-            Y = _Sub.RelativeY - 100;
 
             if (Math.Abs(X - _SeaEnemies.PodSprite.RelativeX) <= 10) XRate = 20;
             if (Math.Abs(Y - _SeaEnemies.PodSprite.RelativeY) <= 10) YRate = 20;
@@ -1078,14 +1075,11 @@ namespace BattleSub.Sections
         /// </summary>
         private void CheckArmPosition()
         {
-            int X = 0;
-            int Y = 0;
+            int X = _Sub.RelativeX - 10;
+            int Y = _Sub.RelativeY - 88;
 
             int XRate = 10;
             int YRate = 10;
-
-            X = _Sub.RelativeX - 10;
-            Y = _Sub.RelativeY - 88;
 
             if (Math.Abs(X - _SeaEnemies.PodSprite.RelativeX) <= 10) XRate = 20;
             if (Math.Abs(Y - _SeaEnemies.PodSprite.RelativeY) <= 10) YRate = 20;
@@ -1120,14 +1114,11 @@ namespace BattleSub.Sections
         /// </summary>
         private void CheckDishPosition()
         {
-            int X = 0;
-            int Y = 0;
+            int X = _Sub.RelativeX - 13;
+            int Y = _Sub.RelativeY - 95;
 
             int XRate = 10;
             int YRate = 10;
-
-            X = _Sub.RelativeX - 13;
-            Y = _Sub.RelativeY - 95;
 
             if (Math.Abs(X - _SeaEnemies.PodSprite.RelativeX) <= 10) XRate = 20;
             if (Math.Abs(Y - _SeaEnemies.PodSprite.RelativeY) <= 10) YRate = 20;
@@ -1267,11 +1258,8 @@ namespace BattleSub.Sections
                         _Quests.PrimaryStage == 35 ||
                         _Sub.Animation.WhichAnimation == LorbeRio.AnimationSequence.WhichAnimationToShow.Three)
                     {
-                        float X = 0;
-                        float Y = 0;
-
-                        X = _Sub.Animation.AnimationLocation.X + 57;
-                        Y = _Sub.Animation.AnimationLocation.Y + 57;
+                        float X = _Sub.Animation.AnimationLocation.X + 57;
+                        float Y = _Sub.Animation.AnimationLocation.Y + 57;
 
                         spriteBatch.Draw(_SeaEnemies.GetEnemyImage(10), new Vector2(X, Y), Color.White);
                     }
