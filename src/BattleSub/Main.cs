@@ -232,8 +232,7 @@ namespace BattleSub
             // Centres an 800x480 play area in the 1067x600 back buffer: (1067 - 800) / 2 = 133
             // (rounded down) and (600 - 480) / 2 = 60. Drawing and input coordinates assume this
             // offset.
-            Viewport temp = new Viewport(133, 60, 800, 480);
-            graphics.GraphicsDevice.Viewport = temp;
+            graphics.GraphicsDevice.Viewport = new Viewport(133, 60, 800, 480);
         }
 
         public void RemoveViewPort()
@@ -311,10 +310,7 @@ namespace BattleSub
                 _SelectDifficulty.Initialize();
                 _SelectDifficulty.LoadGraphics();
             }
-            catch(Exception ex)
-            {
-                var w = ex.ToString();
-            }
+            catch { }
             IsMenuLoading = 2;
         }
 

@@ -358,14 +358,12 @@ namespace LorbeRio
 
         public void AdjustY(float Y)
         {
-            float tmpY =  this.AnimationLocation.Y + Y;
-            this.AnimationLocation = new Vector2(this.AnimationLocation.X, tmpY);
+            this.AnimationLocation = new Vector2(this.AnimationLocation.X, this.AnimationLocation.Y + Y);
         }
 
         public void AdjustX(float X)
         {
-            float tmpX = this.AnimationLocation.X + X;
-            this.AnimationLocation = new Vector2(tmpX, this.AnimationLocation.Y);
+            this.AnimationLocation = new Vector2(this.AnimationLocation.X + X, this.AnimationLocation.Y);
         }
 
         /// <summary>

@@ -53,8 +53,7 @@ namespace BattleSub.Classes
                 }
             }
             // if not create one
-            EachFloatingNumber eee = new EachFloatingNumber(Txt, X, Y, Left, c);
-            _Floating.Add(eee);
+            _Floating.Add(new EachFloatingNumber(Txt, X, Y, Left, c));
         }
 
         public void Update(GameTime gameTime)
@@ -64,7 +63,7 @@ namespace BattleSub.Classes
                 e.TimeLeft -= gameTime.ElapsedGameTime.TotalSeconds;
                 // Moves the label up one unit per frame, since the draw uses SubY minus RelativeY;
                 // speed depends on frame rate, not time.
-                e.RelativeY = e.RelativeY += 1;
+                e.RelativeY += 1;
                 if (e.TimeLeft <= 0)
                 {
                     e.IsVisible = false;

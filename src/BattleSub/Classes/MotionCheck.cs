@@ -42,7 +42,6 @@ namespace BattleSub.Classes
                     if (se.Fish[i].TagInfo != 2 && se.Fish[i].IsRemoving == false && se.Fish[i].EntityType ==1) 
                     {
                         //Collided, go back
-                        int RelX = se.Fish[i].RelativeX, RelY = se.Fish[i].RelativeY;
                         //New way for TXY and LRX 
                         // Screen position of the entity: sub world offset minus entity offset plus
                         // the sub's draw location. The +4 here and the -8 on the far edges shrink
@@ -154,7 +153,6 @@ namespace BattleSub.Classes
                 if (se.Fish[i].Animation.IsVisible && !(se.Fish[i].TagInfo !=0 && se.Fish[i].EntityType<2))
                 {
                     //Some items are important, and can't be avoided.
-                    int RelX = se.Fish[i].RelativeX, RelY = se.Fish[i].RelativeY;
                     //New way for TXY and LRX 
                     int TopY = (int)SubY - se.Fish[i].RelativeY + (int)MainSub.Animation.AnimationLocation.Y;
                     int LeftX = (int)SubX - se.Fish[i].RelativeX + (int)MainSub.Animation.AnimationLocation.X;

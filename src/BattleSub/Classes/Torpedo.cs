@@ -57,13 +57,12 @@ namespace BattleSub.Classes
         public SpriteEntity GetNewSprite(List<SpriteEntity> _These)
         {
             // Just finds an old one that is not being used
-            SpriteEntity s;
             for (int b = 0; b < _These.Count; b++)
             {
                 if (!_These[b].Animation.IsVisible) return _These[b];
             }
             // ... if none found then create a new one
-            s = new SpriteEntity();
+            SpriteEntity s = new SpriteEntity();
             _These.Add(s);
             return s;
         }

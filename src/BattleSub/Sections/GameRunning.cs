@@ -1009,9 +1009,7 @@ namespace BattleSub.Sections
 
                     if (_TimeDead < 3)
                     {
-                        Vector2 xy = new Vector2(_Sub.Animation.AnimationLocation.X, _Sub.Animation.AnimationLocation.Y + 1);
-
-                        _Sub.Animation.AnimationLocation = xy;
+                        _Sub.Animation.AnimationLocation = new Vector2(_Sub.Animation.AnimationLocation.X, _Sub.Animation.AnimationLocation.Y + 1);
                     }
 
                     if (_TimeDead <= 0)
@@ -1303,10 +1301,8 @@ namespace BattleSub.Sections
 
             _Level.Draw(ref spriteBatch);
 
-            int Y1 = _RemGame.GameState.Oxygen;
-
             spriteBatch.Draw(_TextOxygen, new Vector2(600, 13), Color.White);
-            _RemGame.GameState.DrawStatusBar(ref spriteBatch, new Vector2(700, 10), ref _BlankOxygen, ref _FullOxygen, Y1);
+            _RemGame.GameState.DrawStatusBar(ref spriteBatch, new Vector2(700, 10), ref _BlankOxygen, ref _FullOxygen, _RemGame.GameState.Oxygen);
 
             spriteBatch.Draw(_TextScore, new Vector2(15, 13), Color.White);
             DrawScore(ref spriteBatch, 75, 12, _RemGame.GameState.Score);
@@ -1314,10 +1310,9 @@ namespace BattleSub.Sections
             spriteBatch.Draw(_SeaEnemies.TreasureChest, new Vector2(15, 33), null, Color.White, 0, Vector2.Zero, 0.4f, SpriteEffects.None, 1);
             DrawGold(ref spriteBatch, 61, 39, _GlobalState.Gold);
             
-            int Y2 = _RemGame.GameState.Health;
             spriteBatch.Draw(_TextHealth, new Vector2(310, 13), Color.White);
             // Health reuses the empty-oxygen texture as its background bar.
-            _RemGame.GameState.DrawStatusBar(ref spriteBatch, new Vector2(400, 10), ref _BlankOxygen, ref _FullHealth, Y2);
+            _RemGame.GameState.DrawStatusBar(ref spriteBatch, new Vector2(400, 10), ref _BlankOxygen, ref _FullHealth, _RemGame.GameState.Health);
 
             spriteBatch.End();
 
