@@ -972,11 +972,11 @@ namespace BattleSub
                         // White with the fade value as alpha, so the black page covers the splash
                         // fully at 255 and lets it show through as the fade drops.
                         var CC = new Color(255, 255, 255, (int)MathHelper.Clamp(_PercentFade, 0f, 255f));
-                        Rectangle checkerRect = new Rectangle(LeftAdj, TopAdj, GameWidth, GameHeight);
+                        Rectangle destinationRectangle = new Rectangle(LeftAdj, TopAdj, GameWidth, GameHeight);
                         // The source rectangle starts at the play-area offset within the black
                         // texture.
                         Rectangle sourceRectangle = new Rectangle(LeftAdj, TopAdj, _BackgroundBlackTransparency.Width, _BackgroundBlackTransparency.Height);
-                        spriteBatch.Draw(_BackgroundBlackTransparency, checkerRect, sourceRectangle, CC);
+                        spriteBatch.Draw(_BackgroundBlackTransparency, destinationRectangle, sourceRectangle, CC);
                         spriteBatch.End();
                     }
                 }

@@ -662,12 +662,12 @@ namespace LorbeRio
                 if (_CurrentTexture != null && OverlayTexture.Width < _CurrentTexture.Width)
                 {
                     // Centres a narrower overlay on the frame. For example, a 64x64 frame with a
-                    // 32x16 overlay gives addX = 32 - 16 = 16 and YY = 32 - 8 = 24. These offsets
-                    // are in screen pixels and are not scaled by fSize or rotated.
+                    // 32x16 overlay gives addX = 32 - 16 = 16 and addY = 32 - 8 = 24. These
+                    // offsets are in screen pixels and are not scaled by fSize or rotated.
                     int addX = (_CurrentTexture.Width / 2) - (OverlayTexture.Width / 2);
-                    int YY = (_CurrentTexture.Height / 2) - (OverlayTexture.Height / 2);
-                    Vector2 blah2 = new Vector2(tmp.X + addX, tmp.Y + YY);
-                    sb.Draw(OverlayTexture, blah2, null, Color.White, this.CurrentRotate, origin, fSize, this.CurrentEffect, 0);
+                    int addY = (_CurrentTexture.Height / 2) - (OverlayTexture.Height / 2);
+                    Vector2 overlayLocation = new Vector2(tmp.X + addX, tmp.Y + addY);
+                    sb.Draw(OverlayTexture, overlayLocation, null, Color.White, this.CurrentRotate, origin, fSize, this.CurrentEffect, 0);
                 
                 }
                 else

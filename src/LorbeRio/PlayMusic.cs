@@ -189,9 +189,9 @@ namespace LorbeRio
             _MusicFile = MusicFile;
             _TheGame = G;
             _IsLoading = true;
-            // Despite the name, loading runs on the calling thread, so IsLoading is false again
-            // before the constructor returns.
-            ThreadedLoad();
+            // Loading runs on the calling thread, so IsLoading is false again before the
+            // constructor returns.
+            Load();
             _IsRepeating = false;
         }
 
@@ -229,7 +229,7 @@ namespace LorbeRio
             if (_MusicControl != null) _MusicControl.Stop();
         }
 
-        private void ThreadedLoad()
+        private void Load()
         {
             _Music = _TheGame.Content.Load<SoundEffect>(_MusicFile);
             _MusicControl = _Music.CreateInstance();

@@ -472,38 +472,38 @@ namespace BattleSub.Classes
         }
         public void Draw(ref SpriteBatch sp, int SubX, int SubY, SpriteEntity _Sub, CurrentGameState gs, Quests q)
         {
-            int Z = 0;
-            int W = 0;
+            int Top = 0;
+            int Left = 0;
             if (_IsShipOn)
             {
                 // World X grows toward the screen's left: screen X = SubX - RelativeX + 340. For
                 // example, SubX 4000 with ship 3800 gives 540.
-                Z = (SubY - _SpriteBattleShip.RelativeY + 200);
-                W = (SubX - _SpriteBattleShip.RelativeX + 340);
-                _SpriteBattleShip.Animation.AnimationLocation = new Microsoft.Xna.Framework.Vector2(W, Z);
+                Top = (SubY - _SpriteBattleShip.RelativeY + 200);
+                Left = (SubX - _SpriteBattleShip.RelativeX + 340);
+                _SpriteBattleShip.Animation.AnimationLocation = new Microsoft.Xna.Framework.Vector2(Left, Top);
                 _SpriteBattleShip.Animation.Draw(ref sp, Microsoft.Xna.Framework.Vector2.Zero, 1);
                 // Health runs 0..10, so multiplying by 10 gives a 0..100 percentage for the bar.
                 int HealthPercentage = (int)_SpriteBattleShip.Health * 10;
-                gs.DrawStatusBar(ref sp, new Microsoft.Xna.Framework.Vector2(W + (_SpriteBattleShip.Animation.CurrentTexture.Width / 2) - 50, Z + 300), ref _MiniEmpty, ref _MiniFull, HealthPercentage);
-                Z = (SubY - 2601 + 200);
-                W = (SubX - 4340 + 340);
+                gs.DrawStatusBar(ref sp, new Microsoft.Xna.Framework.Vector2(Left + (_SpriteBattleShip.Animation.CurrentTexture.Width / 2) - 50, Top + 300), ref _MiniEmpty, ref _MiniFull, HealthPercentage);
+                Top = (SubY - 2601 + 200);
+                Left = (SubX - 4340 + 340);
                 // The map piece is drawn only when its corner falls within a margin of roughly the
                 // visible screen.
-                if (W > -400 && W <= 1200 && Z > -400 && Z <= 880)
+                if (Left > -400 && Left <= 1200 && Top > -400 && Top <= 880)
                 {
-                    sp.Draw(_MapLeftSide, new Microsoft.Xna.Framework.Vector2(W, Z), Microsoft.Xna.Framework.Color.White);
+                    sp.Draw(_MapLeftSide, new Microsoft.Xna.Framework.Vector2(Left, Top), Microsoft.Xna.Framework.Color.White);
                 }
             }
             if (_IsBaseOn)
             {
-                Z = (SubY - 2601 + 195);
-                W = (SubX - 340 + 340 + 325);
-                if (W > -400 && W <= 1200 && Z > -400 && Z <= 880)
+                Top = (SubY - 2601 + 195);
+                Left = (SubX - 340 + 340 + 325);
+                if (Left > -400 && Left <= 1200 && Top > -400 && Top <= 880)
                 {
                     if (q.PrimaryStage <= 3)
-                        sp.Draw(_MapRightSide_NoPeople, new Microsoft.Xna.Framework.Vector2(W, Z), Microsoft.Xna.Framework.Color.White);
+                        sp.Draw(_MapRightSide_NoPeople, new Microsoft.Xna.Framework.Vector2(Left, Top), Microsoft.Xna.Framework.Color.White);
                     else
-                        sp.Draw(_MapRightSide, new Microsoft.Xna.Framework.Vector2(W, Z), Microsoft.Xna.Framework.Color.White);
+                        sp.Draw(_MapRightSide, new Microsoft.Xna.Framework.Vector2(Left, Top), Microsoft.Xna.Framework.Color.White);
                 }
             }
         }

@@ -11,10 +11,10 @@ namespace BattleSub.Classes
     /// </summary>
     class CrossSection
     {
-        Texture2D _Sky;
         Texture2D _Waves;
         Texture2D _Ocean;
         Texture2D _Middle;
+        Texture2D _Deeper;
         Texture2D _Sand;
         Texture2D _Deep;
         Main _RemGame;
@@ -26,14 +26,14 @@ namespace BattleSub.Classes
         public void LoadSection(int Ocean, int Section)
         {
             _OceanLoaded = Ocean;
-            _Sky = _RemGame.Content.Load<Texture2D>("World" + Ocean + "\\Waves" + Ocean + "_" + Section);
-            _Waves = _RemGame.Content.Load<Texture2D>("World" + Ocean + "\\Ocean" + Ocean + "_" + Section);
-            _Ocean = _RemGame.Content.Load<Texture2D>("World" + Ocean + "\\Middle" + Ocean + "_" + Section);
-            // World 3 loads only the top three layers, so _Middle, _Deep and _Sand stay null for
+            _Waves = _RemGame.Content.Load<Texture2D>("World" + Ocean + "\\Waves" + Ocean + "_" + Section);
+            _Ocean = _RemGame.Content.Load<Texture2D>("World" + Ocean + "\\Ocean" + Ocean + "_" + Section);
+            _Middle = _RemGame.Content.Load<Texture2D>("World" + Ocean + "\\Middle" + Ocean + "_" + Section);
+            // World 3 loads only the top three layers, so _Deeper, _Deep and _Sand stay null for
             // it. DrawSections checks _OceanLoaded before touching them.
             if (Ocean != 3)
             {
-                _Middle = _RemGame.Content.Load<Texture2D>("World" + Ocean + "\\Deeper" + Ocean + "_" + Section);
+                _Deeper = _RemGame.Content.Load<Texture2D>("World" + Ocean + "\\Deeper" + Ocean + "_" + Section);
                 _Deep = _RemGame.Content.Load<Texture2D>("World" + Ocean + "\\Deep" + Ocean + "_" + Section);
                 _Sand = _RemGame.Content.Load<Texture2D>("World" + Ocean + "\\Sand" + Ocean + "_" + Section);
             }
@@ -57,22 +57,22 @@ namespace BattleSub.Classes
             // visible area.
             if (_Y1 >= -480 && _Y1 <= 480)
             {
-                sb.Draw(_Sky, new Rectangle(XPosition, (int)_Y1, 800, 480), Color.White);
+                sb.Draw(_Waves, new Rectangle(XPosition, (int)_Y1, 800, 480), Color.White);
             }
             if (_Y2 >= -480 && _Y2 <= 480)
             {
-                sb.Draw(_Waves, new Rectangle(XPosition, (int)_Y2, 800, 480), Color.White);
+                sb.Draw(_Ocean, new Rectangle(XPosition, (int)_Y2, 800, 480), Color.White);
             }
             if (_Y3 >= -480 && _Y3 <= 480)
             {
-                sb.Draw(_Ocean, new Rectangle(XPosition, (int)_Y3, 800, 480), Color.White);
+                sb.Draw(_Middle, new Rectangle(XPosition, (int)_Y3, 800, 480), Color.White);
             }
             // This guard must stay: the lower three textures are never loaded for world 3.
             if (_OceanLoaded != 3)
             {
                 if (_Y4 >= -480 && _Y4 <= 480)
                 {
-                    sb.Draw(_Middle, new Rectangle(XPosition, (int)_Y4, 800, 480), Color.White);
+                    sb.Draw(_Deeper, new Rectangle(XPosition, (int)_Y4, 800, 480), Color.White);
                 }
                 if (_Y5 >= -480 && _Y5 <= 480)
                 {

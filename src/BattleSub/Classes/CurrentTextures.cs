@@ -22,8 +22,8 @@ namespace BattleSub.Classes
         CrossSection _Four;
         CrossSection _Five;
         CrossSection _Six;
-        Texture2D _SeaFloor1;
         Texture2D _SeaFloor2;
+        Texture2D _SeaFloor1;
 
         int _WorldNumber = 1;
         public CurrentTextures(Main G, int WorldNumber)
@@ -44,10 +44,8 @@ namespace BattleSub.Classes
             _Five.LoadSection(WorldNumber, 2);
             _Six = new CrossSection(G);
             _Six.LoadSection(WorldNumber, 1);
-            // _SeaFloor1 is the "_2" asset and _SeaFloor2 the "_1" asset; DrawSeaFloor scrolls
-            // them at different speeds.
-            _SeaFloor1 = _RemGame.Content.Load<Texture2D>("World" + WorldNumber + "\\Background" + WorldNumber + "_2");
-            _SeaFloor2 = _RemGame.Content.Load<Texture2D>("World" + WorldNumber + "\\Background" + WorldNumber + "_1");
+            _SeaFloor2 = _RemGame.Content.Load<Texture2D>("World" + WorldNumber + "\\Background" + WorldNumber + "_2");
+            _SeaFloor1 = _RemGame.Content.Load<Texture2D>("World" + WorldNumber + "\\Background" + WorldNumber + "_1");
         }
         public void DrawSeaFloor(ref SpriteBatch sb, float X, float Y, float EndY, float MinusY)
         {
@@ -79,8 +77,8 @@ namespace BattleSub.Classes
                     _Sx = _Sx - 800;
                 // A tile at _Sx and a second at _Sx-800 together cover the full 800-pixel width
                 // for any folded offset.
-                sb.Draw(_SeaFloor2, new Rectangle(_Sx, v, 800, 480), Color.White);
-                sb.Draw(_SeaFloor2, new Rectangle((_Sx - 800), v, 800, 480), Color.White);
+                sb.Draw(_SeaFloor1, new Rectangle(_Sx, v, 800, 480), Color.White);
+                sb.Draw(_SeaFloor1, new Rectangle((_Sx - 800), v, 800, 480), Color.White);
                 // The front layer sits 60 pixels lower than the back one and scrolls faster, at
                 // 1.5 times X, which gives a parallax effect.
                 v = 95 + (int)Y - (int)MinusY;
@@ -101,8 +99,8 @@ namespace BattleSub.Classes
                     _Sx = _Sx - 1600;
                 if (_Sx > 800)
                     _Sx = _Sx - 800;
-                sb.Draw(_SeaFloor1, new Rectangle(_Sx, v, 800, 480), Color.White);
-                sb.Draw(_SeaFloor1, new Rectangle((_Sx - 800), v, 800, 480), Color.White);
+                sb.Draw(_SeaFloor2, new Rectangle(_Sx, v, 800, 480), Color.White);
+                sb.Draw(_SeaFloor2, new Rectangle((_Sx - 800), v, 800, 480), Color.White);
             }
         }
         /// <summary>

@@ -77,12 +77,12 @@ namespace BattleSub.Classes
             {
                 if (e.IsVisible)
                 {
-                    int typ = SubY - e.RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
+                    int Top = SubY - e.RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
                     int Left = SubX - e.RelativeX + (int)_Sub.Animation.AnimationLocation.X;
                     // Same -100 to 900 and -100 to 580 visibility window as the torpedoes.
                     if ((Left > -100) && (Left <= 900))
-                        if ((typ > -100) && (typ <= 580))
-                            sp.DrawString(_Normal, e.Text, new Vector2(Left, typ), e.TextColor);
+                        if ((Top > -100) && (Top <= 580))
+                            sp.DrawString(_Normal, e.Text, new Vector2(Left, Top), e.TextColor);
                 
                 }
             }

@@ -205,8 +205,8 @@ namespace BattleSub.Classes
         private bool IsInView(int RelX, int RelY, float X, float Y)
         {
             int Left = (int)X - RelX + 340;
-            int typ = (int)Y - RelY + 200;
-            return (Left > -100) && (Left <= 900) && (typ > -100) && (typ <= 580);
+            int Top = (int)Y - RelY + 200;
+            return (Left > -100) && (Left <= 900) && (Top > -100) && (Top <= 580);
         }
 
         /// <summary>
@@ -503,12 +503,12 @@ namespace BattleSub.Classes
             {
                 if (s.Animation.IsVisible)
                 {
-                    int typ = SubY - s.RelativeY + 200;
+                    int Top = SubY - s.RelativeY + 200;
                     int Left = SubX - s.RelativeX + 340;
                     if ((Left > -100) && (Left <= 900))
-                        if ((typ > -100) && (typ <= 580))
+                        if ((Top > -100) && (Top <= 580))
                         {
-                            s.Animation.AnimationLocation = new Vector2(Left, typ);
+                            s.Animation.AnimationLocation = new Vector2(Left, Top);
                             s.Animation.Draw(ref sb, Vector2.Zero, 1f);
                         }
                 }

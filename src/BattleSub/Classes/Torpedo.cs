@@ -412,14 +412,14 @@ namespace BattleSub.Classes
                 {
                     // Player torpedoes use fixed offsets 340 and 200 for the sub's screen
                     // position, while enemy torpedoes use the sub's current AnimationLocation.
-                    int typ = SubY - s.RelativeY + 200;
+                    int Top = SubY - s.RelativeY + 200;
                     int Left = SubX - s.RelativeX + 340;
                     // Skips drawing outside -100 to 900 across and -100 to 580 down, leaving a 100
                     // unit margin for partly visible sprites.
                     if ((Left > -100) && (Left <= 900))
-                        if ((typ > -100) && (typ <= 580))
+                        if ((Top > -100) && (Top <= 580))
                         {
-                            s.Animation.AnimationLocation = new Vector2(Left, typ);
+                            s.Animation.AnimationLocation = new Vector2(Left, Top);
                             s.Animation.Draw(ref sb, Vector2.Zero, 1f);
                         }
                 }
@@ -429,12 +429,12 @@ namespace BattleSub.Classes
             {
                 if (s.Animation.IsVisible)
                 {
-                    int typ = SubY - s.RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
+                    int Top = SubY - s.RelativeY + (int)_Sub.Animation.AnimationLocation.Y;
                     int Left = SubX - s.RelativeX + (int)_Sub.Animation.AnimationLocation.X;
                     if ((Left > -100) && (Left <= 900))
-                        if ((typ > -100) && (typ <= 580))
+                        if ((Top > -100) && (Top <= 580))
                         {
-                            s.Animation.AnimationLocation = new Vector2(Left, typ);
+                            s.Animation.AnimationLocation = new Vector2(Left, Top);
                             s.Animation.Draw(ref sb, Vector2.Zero, 1f);
                         }
                 }

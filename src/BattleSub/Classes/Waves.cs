@@ -49,44 +49,43 @@ namespace BattleSub.Classes
 
         public void Draw(ref SpriteBatch sp, int SubX, int SubY, SpriteEntity _Sub)
         {
-            int xx = 0;
-            int xx2 = 0; 
-            // The band is drawn only while xx is above -400 and no more than 880. Each strip is
+            int Left = 0;
+            // The band is drawn only while Top is above -400 and no more than 880. Each strip is
             // 800 wide, placed at SubX minus 4000, 3200, down to 0, and drawn only while its x is
             // above -800 and no more than 3200. For example, SubX = 1000 draws strip 5 at 200 and
             // strip 6 at 1000.
-            xx = SubY - 2402;
-            if (!(xx <= -400) && !(xx > 880))
+            int Top = SubY - 2402;
+            if (!(Top <= -400) && !(Top > 880))
             {
-                xx2 = SubX - 4000;
-                if (!(xx2 <= -800) && !(xx2 > 3200))
+                Left = SubX - 4000;
+                if (!(Left <= -800) && !(Left > 3200))
                 {
-                    sp.Draw(_Waves1, new Vector2(xx2, xx), Color.White);
+                    sp.Draw(_Waves1, new Vector2(Left, Top), Color.White);
                 }
-                xx2 = SubX - 3200;
-                if (!(xx2 <= -800) && !(xx2 > 3200))
+                Left = SubX - 3200;
+                if (!(Left <= -800) && !(Left > 3200))
                 {
-                    sp.Draw(_Waves2, new Vector2(xx2, xx), Color.White);
+                    sp.Draw(_Waves2, new Vector2(Left, Top), Color.White);
                 }
-                xx2 = SubX - 2400;
-                if (!(xx2 <= -800) && !(xx2 > 3200))
+                Left = SubX - 2400;
+                if (!(Left <= -800) && !(Left > 3200))
                 {
-                    sp.Draw(_Waves3, new Vector2(xx2, xx), Color.White);
+                    sp.Draw(_Waves3, new Vector2(Left, Top), Color.White);
                 }
-                xx2 = SubX - 1600;
-                if (!(xx2 <= -800) && !(xx2 > 3200))
+                Left = SubX - 1600;
+                if (!(Left <= -800) && !(Left > 3200))
                 {
-                    sp.Draw(_Waves4, new Vector2(xx2, xx), Color.White);
+                    sp.Draw(_Waves4, new Vector2(Left, Top), Color.White);
                 }
-                xx2 = SubX - 800;
-                if (!(xx2 <= -800) && !(xx2 > 3200))
+                Left = SubX - 800;
+                if (!(Left <= -800) && !(Left > 3200))
                 {
-                    sp.Draw(_Waves5, new Vector2(xx2, xx), Color.White);
+                    sp.Draw(_Waves5, new Vector2(Left, Top), Color.White);
                 }
-                xx2 = SubX;
-                if (!(xx2 <= -800) && !(xx2 > 3200))
+                Left = SubX;
+                if (!(Left <= -800) && !(Left > 3200))
                 {
-                    sp.Draw(_Waves6, new Vector2(xx2, xx), Color.White);
+                    sp.Draw(_Waves6, new Vector2(Left, Top), Color.White);
                 }
             }
         }

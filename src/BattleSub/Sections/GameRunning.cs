@@ -46,7 +46,7 @@ namespace BattleSub.Sections
 
         internal LorbeRio.SpriteEntity _Sub = null;
         private double _Turning = 0;
-        private double _BoatTimeElaspe = 0;
+        private double _BoatTimeElapsed = 0;
 
         private Texture2D _Boat1 = null;
         private Texture2D _Boat2 = null;
@@ -753,7 +753,7 @@ namespace BattleSub.Sections
                     _Sub.Animation.CurrentTexture = _Boat1;
                     _Turning = 0;
 
-                    _BoatTimeElaspe = 0;
+                    _BoatTimeElapsed = 0;
 
                     _OxygenState = 0;
                     _Sub.Animation.OverlayTexture = null;
@@ -781,7 +781,7 @@ namespace BattleSub.Sections
                     if (_Sub.Animation.CurrentEffect == SpriteEffects.FlipHorizontally && _Turning == 0)
                     {
                         _Turning = 0.3;
-                        _BoatTimeElaspe = 0;
+                        _BoatTimeElapsed = 0;
                         _Sub.Animation.WhichAnimation = LorbeRio.AnimationSequence.WhichAnimationToShow.Two;
 
                         _OxygenState = 0;
@@ -794,7 +794,7 @@ namespace BattleSub.Sections
                         if (_Sub.Animation.CurrentEffect == SpriteEffects.None && _Turning > 0)
                         {
                             _Turning = 0.3;
-                            _BoatTimeElaspe = 0;
+                            _BoatTimeElapsed = 0;
                             _Sub.Animation.WhichAnimation = LorbeRio.AnimationSequence.WhichAnimationToShow.Two;
 
                             _OxygenState = 0;
@@ -815,7 +815,7 @@ namespace BattleSub.Sections
                         if (_Sub.Animation.CurrentEffect == SpriteEffects.None && _Turning == 0)
                         {
                             _Turning = 0.3;
-                            _BoatTimeElaspe = 0;
+                            _BoatTimeElapsed = 0;
                             _Sub.Animation.WhichAnimation = LorbeRio.AnimationSequence.WhichAnimationToShow.Two;
 
                             _OxygenState = 0;
@@ -828,7 +828,7 @@ namespace BattleSub.Sections
                             if (_Sub.Animation.CurrentEffect == SpriteEffects.FlipHorizontally && _Turning > 0)
                             {
                                 _Turning = 0.3;
-                                _BoatTimeElaspe = 0;
+                                _BoatTimeElapsed = 0;
                                 _Sub.Animation.WhichAnimation = LorbeRio.AnimationSequence.WhichAnimationToShow.Two;
 
                                 _OxygenState = 0;
@@ -846,7 +846,7 @@ namespace BattleSub.Sections
             }
 
 
-            _BoatTimeElaspe += gameTime.ElapsedGameTime.TotalSeconds;
+            _BoatTimeElapsed += gameTime.ElapsedGameTime.TotalSeconds;
 
             _TimeOxygen += gameTime.ElapsedGameTime.TotalSeconds;
 
@@ -878,7 +878,7 @@ namespace BattleSub.Sections
                     _Sub.Animation.CurrentTexture = _Boat1;
                     _Turning = 0;
 
-                    _BoatTimeElaspe = 0;
+                    _BoatTimeElapsed = 0;
 
                     _Sub.Animation.ResetShown2();
 
@@ -893,9 +893,9 @@ namespace BattleSub.Sections
                     // While surfaced, 10 oxygen is added every 1.55 seconds until the value
                     // reaches 100. The cap is only checked before adding, so the final step can go
                     // past 100 unless AddOxygen limits it.
-                    if (_BoatTimeElaspe > 1.55)
+                    if (_BoatTimeElapsed > 1.55)
                     {
-                        _BoatTimeElaspe = 0;
+                        _BoatTimeElapsed = 0;
 
                         if (_RemGame.GameState.Oxygen < 100)
                         {
@@ -910,8 +910,8 @@ namespace BattleSub.Sections
                 {
                     // The other animations wrap their frame clock at 0.85 seconds. This is just
                     // past the last normal frame at 0.8.
-                    if (_BoatTimeElaspe > 0.85)
-                        _BoatTimeElaspe = 0;
+                    if (_BoatTimeElapsed > 0.85)
+                        _BoatTimeElapsed = 0;
                 }
             }
 
@@ -937,9 +937,9 @@ namespace BattleSub.Sections
                 }
             }
 
-            // The animation picks its frame from _BoatTimeElaspe. Every reset of that clock
+            // The animation picks its frame from _BoatTimeElapsed. Every reset of that clock
             // elsewhere in this method therefore restarts the current sequence at its first frame.
-            _Sub.Animation.Update(_BoatTimeElaspe);
+            _Sub.Animation.Update(_BoatTimeElapsed);
 
             _SeaEnemies.Update(_Sub, _TimeAnimation, gameTime.ElapsedGameTime.TotalSeconds, _WorldLeft, _WorldTop, _WorldWidth, _WorldHeight, _RemGame.GameState, ref _Quests, ref _Torpedo, gameTime.ElapsedGameTime.TotalSeconds);
 

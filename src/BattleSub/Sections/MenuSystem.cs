@@ -85,7 +85,7 @@ namespace BattleSub.Sections
         /// Pixels moved per drift step. It starts at 2 and is later re-rolled to a value from 1 to
         /// 5.
         /// </summary>
-        double _DriffFactor = 2;
+        double _DriftFactor = 2;
         bool _IsDriftingLeft = true;
         bool _IsDriftingUp = true;
         bool _IsPlaying = false;
@@ -289,14 +289,14 @@ namespace BattleSub.Sections
                     _DriftBackground = 0;
 
                     if (_IsDriftingLeft == true)
-                        _BackgroundX += _DriffFactor;
+                        _BackgroundX += _DriftFactor;
                     else
-                        _BackgroundX -= _DriffFactor;
+                        _BackgroundX -= _DriftFactor;
 
                     if (_IsDriftingUp == true)
-                        _BackgroundY += _DriffFactor;
+                        _BackgroundY += _DriftFactor;
                     else
-                        _BackgroundY -= _DriffFactor;
+                        _BackgroundY -= _DriftFactor;
 
                     // About a 0.45% chance per step, since Next(2000) gives 0 to 1999 and only
                     // 1991 to 1999 pass.
@@ -315,7 +315,7 @@ namespace BattleSub.Sections
                         else
                             _IsDriftingUp = false;
                         // Next(5) gives 0 to 4, so the new factor is 1 to 5 pixels per step.
-                        _DriffFactor = _Rand.Next(5) + 1;
+                        _DriftFactor = _Rand.Next(5) + 1;
                     }
 
                     // Each edge check turns the drift back toward the inside, so the offsets stay

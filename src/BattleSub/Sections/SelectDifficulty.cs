@@ -282,24 +282,23 @@ namespace BattleSub.Sections
             Rectangle Destination;
             Rectangle Source;
            
-            // Despite the name this is a vertical offset. Each layer is one screen tall, stacked
-            // at 0, H, 2H and 3H, then shifted up by it. At offset 2H layer three fills the
-            // screen.
-            int ActualX = (int)_BackgroundY;
+            // Each layer is one screen tall, stacked at 0, H, 2H and 3H, then shifted up by this
+            // offset. At offset 2H layer three fills the screen.
+            int ActualY = (int)_BackgroundY;
 
-            Destination = new Rectangle(0, (-1 * ActualX), _RemGame.GameWidth, _RemGame.GameHeight);
+            Destination = new Rectangle(0, (-1 * ActualY), _RemGame.GameWidth, _RemGame.GameHeight);
             Source = new Rectangle(0, 0, _Background1.Width, _Background1.Height);
             spriteBatch.Draw(_Background1, Destination, Source, Color.White);
 
-            Destination = new Rectangle(0, _RemGame.GameHeight - ActualX, _RemGame.GameWidth, _RemGame.GameHeight);
+            Destination = new Rectangle(0, _RemGame.GameHeight - ActualY, _RemGame.GameWidth, _RemGame.GameHeight);
             Source = new Rectangle(0, 0, _Background2.Width, _Background2.Height);
             spriteBatch.Draw(_Background2, Destination, Source, Color.White);
 
-            Destination = new Rectangle(0, (_RemGame.GameHeight * 2) - ActualX, _RemGame.GameWidth, _RemGame.GameHeight);
+            Destination = new Rectangle(0, (_RemGame.GameHeight * 2) - ActualY, _RemGame.GameWidth, _RemGame.GameHeight);
             Source = new Rectangle(0, 0, _Background3.Width, _Background3.Height);
             spriteBatch.Draw(_Background3, Destination, Source, Color.White);
 
-            Destination = new Rectangle(0, (_RemGame.GameHeight * 3) - ActualX, _RemGame.GameWidth, _RemGame.GameHeight);
+            Destination = new Rectangle(0, (_RemGame.GameHeight * 3) - ActualY, _RemGame.GameWidth, _RemGame.GameHeight);
             Source = new Rectangle(0, 0, _Background4.Width, _Background4.Height);
             spriteBatch.Draw(_Background4, Destination, Source, Color.White);
 

@@ -103,10 +103,10 @@ namespace BattleSub.Sections
             Rectangle dest = new Rectangle(0, 0, _RemGame.GameWidth, _RemGame.GameHeight);
             // The source rectangle is taken from the black overlay texture and reused for the menu
             // background, so both are cut to the same size.
-            Rectangle sorg = new Rectangle(0, 0, _BackgroundBlackTransparency.Width, _BackgroundBlackTransparency.Height);
+            Rectangle source = new Rectangle(0, 0, _BackgroundBlackTransparency.Width, _BackgroundBlackTransparency.Height);
 
-            spriteBatch.Draw(_BackgroundBlackTransparency, dest, sorg, Color.White);
-            spriteBatch.Draw(_BackgroundMenu, dest, sorg, Color.White);
+            spriteBatch.Draw(_BackgroundBlackTransparency, dest, source, Color.White);
+            spriteBatch.Draw(_BackgroundMenu, dest, source, Color.White);
 
             spriteBatch.Draw(_TextBox, new Vector2(255, 110), Color.White);
             spriteBatch.Draw(_Health100, new Vector2(255, 110), Color.White);
