@@ -30,10 +30,10 @@ namespace BattleSub
             GameEnd
         }
         /// <summary>
-        /// Length of one fixed game step in ticks, so the game runs at 45 steps per second: 10000 *
-        /// 1000 / 45 = 222222 ticks, about 22.2 ms per step.
+        /// Length of one fixed game step in ticks, so the game runs at 45 steps per second:
+        /// 10000000 / 45 = 222222 ticks, about 22.2 ms per step.
         /// </summary>
-        private const long dt = TimeSpan.TicksPerMillisecond * 1000 / 45;
+        private const long dt = TimeSpan.TicksPerSecond / 45;
         
         internal GameView _GameView = GameView.SplashScreen;
 
