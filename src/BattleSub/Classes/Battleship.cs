@@ -268,9 +268,8 @@ namespace BattleSub.Classes
                     // wait for an outside change to WaveAttack.
                     if(_SpriteBattleShip.RelativeX < 3000 && _BattleshipState == ShipState.Pause && _WaveAttack == 2)
                     {
-                        _IsNewWaveAttack = true;
-                        _WaveAttack++;
-                        _DelayWaveAttack = 180;
+                        // The WaveAttack setter also queues the spawn and restarts the attack timer.
+                        WaveAttack++;
                         if (q.PrimaryStage == 3)
                         {
                             lvl.Message = "Defend the Refugees!";
